@@ -1,0 +1,27 @@
+using UnityEngine;
+
+namespace Match3.Game.NeighborhoodChallenge
+{
+    public class NotLoggedState : ChallengeState
+    {
+        public NotLoggedState(NeighborhoodChallengeManager manager) : base(manager)
+        {
+        }
+
+
+        public override void OnEntered()
+        {
+        }
+
+        /// <summary>
+        /// Logs the login response and then moves to the lobby state.
+        /// </summary>
+        private void onSuccessFull(string obj)
+        {
+            Debug.Log(obj);
+            manager.GoToState<InLobbyState>();
+        }
+
+        private Network.HTTPRequest CreateLogInHttpRequest() => new Network.HTTPRequestBuilder().SetURL("LogIn").Build();
+    }
+}
