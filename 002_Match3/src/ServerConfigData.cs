@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class ServerConfigData
+{
+    public string baseUrl;
+}
