@@ -19,6 +19,7 @@ namespace UnityEngine
         {
             this.name = name;
             prefab = Engine.PrefabMode;
+            live = !prefab;
             Engine.allObjects.Add(this);
             transform = new RectTransform();
             Attach(transform);

@@ -67,7 +67,8 @@ namespace UnityEngine
         readonly MonoBehaviour owner;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         double resumeAt = double.MinValue;
-        Coroutine waitingFor;
+        int frame = -1;
+        Coroutine waitingFor, waiter;
         internal bool done;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -84,7 +85,9 @@ namespace UnityEngine
                 done = true;
                 return;
             }
-            if (waitingFor != null && !waitingFor.done || Time.now < resumeAt) return;
+            // Resumes at most once a frame (one started this frame goes on from the next).
+            if (waitingFor != null && !waitingFor.done || Time.now < resumeAt || frame == Time.frameCount) return;
+            frame = Time.frameCount;
             waitingFor = null;
             try
             {
@@ -106,6 +109,7 @@ namespace UnityEngine
                             return;
                         case Coroutine other when !other.done:
                             waitingFor = other;
+                            other.waiter = this;
                             return;
                         case Coroutine _:
                             continue;
@@ -120,6 +124,8 @@ namespace UnityEngine
             }
             done = true;
             owner.running.Remove(this);
+            // A routine waiting for this one goes on in the same frame.
+            waiter?.Advance();
         }
     }
 }

@@ -71,6 +71,7 @@ namespace UnityEngine
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
         {
             var go = new GameObject(source.name);
+            go.live = false;
             go.activeSelf = source.activeSelf;
             map[source] = go;
             map[source.transform] = go.transform;
