@@ -11,6 +11,9 @@ static partial class Program
     static partial void RegisterChallenge();
     static partial void RegisterGameplay();
     static partial void RegisterPlatform();
+    static partial void RegisterSpecials();
+    static partial void RegisterObstacles();
+    static partial void RegisterEditor();
 
     static int Main(string[] args)
     {
@@ -18,6 +21,9 @@ static partial class Program
         RegisterChallenge();
         RegisterGameplay();
         RegisterPlatform();
+        RegisterSpecials();
+        RegisterObstacles();
+        RegisterEditor();
         if (args.Length > 0 && !Run(args))
             return 1;
         string line;
