@@ -1771,7 +1771,7 @@ public class BoardPresenter : Base
 
         var explosiveType = ExplosiveItemPresenter.GetExplosiveItemType(_3MatchNumber, _4MatchNumber, _5MatchNumber);
 
-        if (explosiveType != ExplosiveItemType.Undefined)
+        if (explosiveType != ExplosiveItemType.None)
         {
             AnalyticsManager.SendEvent(new AnalyticsData_Ingame_Create_Booster(explosiveType, isUserMove));
 
