@@ -1,0 +1,8 @@
+namespace Match3.Game.Gameplay.Core {
+    public enum Direction {
+        Up,
+        Down,
+        Left,
+        Right
+    }
+}
