@@ -195,13 +195,14 @@ public class BoardTests
     {
         // Swapping (1,2) down into row 2 makes R R R R.
         var rows = new[] { "BGYGY", "BYRYG", "RRGRY", "BGYGB", "YYGYG" };
-        var (scene, game) = Open(Level(10, rows, (GoalType.RedMatchItem, 9)));
+        var (scene, _) = Open(Level(10, rows, (GoalType.RedMatchItem, 9)));
 
         scene.Click(1, 2);
         scene.Click(2, 2);
         scene.Settle();
 
         Assert.Equal(new[] { "RedMatchItem 5" }, scene.Goals());
-        Assert.Equal(ExplosiveItemType.Rocket, game.BoardPresenter.GetComponentsInChildren<ExplosiveItemPresenter>().Single().ExplosiveType);
+        // The rocket takes the place of the swapped piece, the run's most recently settled one.
+        Assert.Equal(ExplosiveItemType.Rocket, scene.Cell(2, 2).GetExplosiveItemPresenter().ExplosiveType);
     }
 }
