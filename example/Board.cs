@@ -11,13 +11,15 @@ static partial class Program
 {
     static Scene boardScene;
 
-    // The scene with the game, built on first use (Random seeded with 1).
+    // The scene with the game, built on first use (Random seeded with 1); the player owns 3
+    // powerups.
     static Scene BoardScene()
     {
         if (boardScene == null)
         {
             UnityEngine.Debug.logToConsole = false;
             boardScene = Scene.Build(1);
+            boardScene.GameManager.profiler.powerupCounts[0] = 3;
         }
 
         return boardScene;
