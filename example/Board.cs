@@ -12,7 +12,7 @@ static partial class Program
     static Scene boardScene;
 
     // The scene with the game, built on first use (Random seeded with 1); the player owns 3
-    // powerups.
+    // powerups and 2 of each booster.
     static Scene BoardScene()
     {
         if (boardScene == null)
@@ -20,6 +20,7 @@ static partial class Program
             UnityEngine.Debug.logToConsole = false;
             boardScene = Scene.Build(1);
             boardScene.GameManager.profiler.powerupCounts[0] = 3;
+            boardScene.GameManager.profiler.boosterCounts = new[] { 2, 2, 2 };
         }
 
         return boardScene;
