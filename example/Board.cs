@@ -30,8 +30,7 @@ static partial class Program
         commands["level"] = words => BoardCommand(words, "level N | level FILE.json", () =>
         {
             var scene = BoardScene();
-            var levels = Scene.LoadShippedLevels();
-            scene.GameManager.levelConfigs = levels;
+            var levels = scene.GameManager.levelConfigs;
             if (int.TryParse(words[1], out var number))
             {
                 scene.OpenLevel(levels[number - 1], number - 1);

@@ -68,6 +68,14 @@ public class BoardTests
             .ToArray();
     }
 
+    // The cells the hint plays on, with the hint's arrow.
+    private static List<(int row, int column, char dir)> Hints(Scene scene)
+    {
+        return (from row in Enumerable.Range(0, 5) from column in Enumerable.Range(0, 5)
+                let text = scene.CellText(row, column) where text.Length > 1 && "<>^v*".Contains(text[text.Length - 1])
+                select (row, column, text[text.Length - 1])).ToList();
+    }
+
     private static bool HasRun(string[] rows)
     {
         for (int row = 0; row < rows.Length; row++)
@@ -89,7 +97,11 @@ public class BoardTests
     [Fact]
     public void LevelOpensWithItsBoardGoalsMovesAndTheHintOnAMove()
     {
-        var (scene, game) = Open(Level(10, Rows, (GoalType.RedMatchItem, 5)));
+        var scene = Scene.Build(3);
+        var game = scene.OpenLevel(Level(10, Rows, (GoalType.RedMatchItem, 5)), -1);
+        scene.Wait(1.5f);
+        Assert.Empty(Hints(scene));
+        scene.Settle();
 
         Assert.Equal(Rows, Letters(scene));
         Assert.Equal("^", scene.CellText(0, 4).Substring(0, 1));
@@ -100,9 +112,7 @@ public class BoardTests
         Assert.Single(borders, border => border.GetComponent<UnityEngine.UI.Image>().enabled);
 
         // The hint plays on one cell; moving it the hinted way makes a run of three.
-        var hinted = (from row in Enumerable.Range(0, 5) from column in Enumerable.Range(0, 5)
-                      let text = scene.CellText(row, column) where "<>^v".Contains(text[text.Length - 1]) && text.Length > 1
-                      select (row, column, dir: text[text.Length - 1])).Single();
+        var hinted = Hints(scene).Single();
         var (toRow, toColumn) = hinted.dir == '<' ? (hinted.row, hinted.column - 1) : hinted.dir == '>' ? (hinted.row, hinted.column + 1)
             : hinted.dir == '^' ? (hinted.row - 1, hinted.column) : (hinted.row + 1, hinted.column);
         var swapped = Rows.Select(r => r.ToCharArray()).ToArray();
@@ -188,6 +198,21 @@ public class BoardTests
         scene.ClickPopup();
         scene.Settle();
         Assert.Null(scene.GameManager.CurrentState);
+    }
+
+    [Fact]
+    public void ExtraMovePieceInARunAddsItsMoves()
+    {
+        var level = Level(10, Rows, (GoalType.RedMatchItem, 5));
+        var cell = level.boardConfig.cells[2 * 5];
+        cell.itemsArr = cell.itemsArr.Append(new BaseItemConfig { itemType = ItemType.ExtraMoveItem, moveCount = 3 }).ToArray();
+        var (scene, _) = Open(level);
+
+        scene.Click(2, 2);
+        scene.Click(2, 3);
+        scene.Settle();
+
+        Assert.Equal("12", scene.MovesText);
     }
 
     [Fact]
