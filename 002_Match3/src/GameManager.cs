@@ -68,6 +68,15 @@ public class GameManager : Base
     }
 
     /// <summary>
+    /// Starts a level on a new level screen over the current state; confirming the end-of-level
+    /// popup closes that screen again.
+    /// </summary>
+    public State_Game OpenLevel(LevelConfig level, int levelIndex)
+    {
+        return OpenState<State_Game>().Setup(level, levelIndex);
+    }
+
+    /// <summary>
     /// Closes the current state and shows the one below it again.
     /// </summary>
     public void CloseState()
