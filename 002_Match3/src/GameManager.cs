@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using Match3.Foundation.Base.Configuration;
+using Match3.Foundation.Base.ServiceLocating;
+using Match3.Foundation.Unity.Configuration;
 using SeganX;
 using UnityEngine;
 
@@ -15,6 +18,8 @@ public class GameManager : Base
     public TutorialManager tutorialManager;
     public StateLoader stateLoader;
     public List<LevelConfig> levelConfigs = new List<LevelConfig>();
+    public ServerConfigSO serverConfig;
+    public List<ScriptableConfiguration> configurations = new List<ScriptableConfiguration>();
 
     [SerializeField] private List<GameState> statePrefabs = new List<GameState>();
     [SerializeField] private List<GameState> popupPrefabs = new List<GameState>();
@@ -40,6 +45,23 @@ public class GameManager : Base
     private void Awake()
     {
         gameManager = this;
+    }
+
+    /// <summary>
+    /// On launch: registers the configurations, then creates and initializes the market.
+    /// </summary>
+    private void Start()
+    {
+        var configurationManager = new ConfigurationManager();
+        ServiceLocator.Register(configurationManager);
+        foreach (var configuration in configurations)
+        {
+            configuration.RegisterSelf(configurationManager);
+        }
+
+        var marketInitializer = new MarketInitializer();
+        ServiceLocator.Register(marketInitializer.InitializeMarket(serverConfig));
+        ServiceLocator.Register(marketInitializer.InitializeMarketFunctionality());
     }
 
     /// <summary>

@@ -109,22 +109,18 @@ namespace JavaSide
 
         internal static IntPtr HandleOf(object javaObject)
         {
-            lock (objects)
+            if (!handles.TryGetValue(javaObject, out var handle))
             {
-                if (!handles.TryGetValue(javaObject, out var handle))
-                {
-                    handle = new IntPtr(objects.Count + 1);
-                    objects[handle] = javaObject;
-                    handles[javaObject] = handle;
-                }
-                return handle;
+                handle = new IntPtr(objects.Count + 1);
+                objects[handle] = javaObject;
+                handles[javaObject] = handle;
             }
+            return handle;
         }
 
         internal static object ObjectOf(IntPtr handle)
         {
-            lock (objects)
-                return objects[handle];
+            return objects[handle];
         }
 
         /// <summary>Runs the method of that name and argument count: static when target is null.</summary>
@@ -235,8 +231,7 @@ namespace JavaSide
 
         private static void Record(string method, params object[] args)
         {
-            lock (requests)
-                requests.Add((method, args));
+            requests.Add((method, args));
         }
     }
 
