@@ -1,6 +1,6 @@
 // The special pieces' commands: pick boosters before a level, open a level file as one of the
 // game's first levels (with its tutorial steps), and look at the board while a move is still
-// running (goal carriers in flight, the rainbow meter).
+// running (goal carriers in flight, the rainbow meter) and once it has settled.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -41,11 +41,19 @@ static partial class Program
             }
 
             boardScene.Wait(seconds);
-            PrintBoard();
-            var fill = boardScene.Game.GetComponentsInChildren<RainbowMakerPresenter>()[0].transform.Cast<Transform>().First(t => t.name == "Fill").GetComponent<Image>();
-            Console.WriteLine("goal carriers in flight: " + boardScene.Game.goalCarrierManager.GetComponentsInChildren<GoalCarrier>().Length
-                + "   rainbow meter: " + fill.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
+            PrintPeek();
+            Console.WriteLine("... settled:");
+            boardScene.Settle();
+            PrintPeek();
         });
+    }
+
+    static void PrintPeek()
+    {
+        PrintBoard();
+        var fill = boardScene.Game.GetComponentsInChildren<RainbowMakerPresenter>()[0].transform.Cast<Transform>().First(t => t.name == "Fill").GetComponent<Image>();
+        Console.WriteLine("goal carriers in flight: " + boardScene.Game.goalCarrierManager.GetComponentsInChildren<GoalCarrier>().Length
+            + "   rainbow meter: " + fill.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
     }
 
     static void PrintBoosters()

@@ -57,12 +57,12 @@ public class SpecialsTests
     [Fact]
     public void TappedExplosiveSetsOffTheExplosivesInRangeAndTheirEnergyMakesARainbow()
     {
-        // A rocket at (3,2) beside a bomb, with a dynamite in the bomb's range; each blast adds
+        // A rocket at (4,2) beside a bomb, with a dynamite in the bomb's range; each blast adds
         // 0.3 x 1.4 to the rainbow meter.
         var (scene, game) = Open("specials_blast");
 
-        scene.Click(3, 2);
-        scene.Click(3, 2);
+        scene.Click(4, 2);
+        scene.Click(4, 2);
         scene.Settle();
 
         var log = scene.NewLog();
@@ -80,7 +80,7 @@ public class SpecialsTests
     {
         var (scene, _) = Open("specials_blast");
 
-        scene.Drag(3, 2, "up");
+        scene.Drag(4, 2, "up");
         scene.Settle();
 
         Assert.Contains("analytics: AnalyticsData_Ingame_Explosion_Rocket", scene.NewLog());
@@ -134,15 +134,16 @@ public class SpecialsTests
     }
 
     [Fact]
-    public void HintPlaysOnTheFirstMoveAfterItsPause()
+    public void HintPlaysOnTheFirstMoveFromTheBottomRowAnExplosiveToTap()
     {
+        // The dynamite at (6,2) comes before every other move in the hint's scan.
         var scene = Scene.Build(3);
-        scene.OpenLevel(Scene.LoadLevel(Path.Combine(AppContext.BaseDirectory, "Resources", "Specials", "specials_shuffle.json")), -1);
+        scene.OpenLevel(Scene.LoadLevel(Path.Combine(AppContext.BaseDirectory, "Resources", "Specials", "specials_blast.json")), -1);
 
         scene.Wait(1.9f);
-        Assert.Equal("B", scene.CellText(2, 2));
+        Assert.Equal("dy", scene.CellText(6, 2));
         scene.Wait(0.2f);
-        Assert.Equal("B>", scene.CellText(2, 2));
+        Assert.Equal("dy*", scene.CellText(6, 2));
     }
 
     [Fact]
