@@ -117,7 +117,8 @@ public class SpecialsTests
         scene.Settle();
 
         Assert.Contains("analytics: AnalyticsData_Ingame_Use_Double_Rainbow", scene.NewLog());
-        Assert.All(before, holder => Assert.True(holder == null));
+        var now = from row in Enumerable.Range(0, 6) from column in Enumerable.Range(0, 6) select scene.Cell(row, column).CurrentItemsHolderPresenter;
+        Assert.Empty(now.Intersect(before));
     }
 
     [Fact]
