@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Match3.Game.NeighborhoodChallenge
 {
-    public abstract class GenericServerRequestHandler<SuccessResult, FailureResult> : ServerRequestHandler
+    public abstract partial class GenericServerRequestHandler<SuccessResult, FailureResult> : ServerRequestHandler
     {
         /// <summary>
         /// No-op defaults let callers leave either action unset without null checks.

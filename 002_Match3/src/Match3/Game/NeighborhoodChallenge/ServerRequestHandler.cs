@@ -12,11 +12,12 @@ namespace Match3.Game.NeighborhoodChallenge {
         private string baseUrl;
 
         /// <summary>
-        /// ServerConnection must be registered with the ServiceLocator before any handler is
+        /// ServerConnection and ServerConfigSO must be registered with the ServiceLocator before any handler is
         /// constructed.
         /// </summary>
         protected ServerRequestHandler() {
             serverConnection = ServiceLocator.Find<ServerConnection>();
+            baseUrl = ServiceLocator.Find<ServerConfigSO>().serverConfigData.baseUrl;
         }
 
         protected string GetId() {

@@ -11,6 +11,7 @@ namespace Match3.Presentation.NeighborhoodChallenge {
     /// </summary>
     public class LobbyPresentationState : GameState {
         public Text lifeText;
+        public Text leaderboardText;
 
         private InLobbyState lobbyState;
         private NeighborhoodChallengeManager neighborhoodChallengeManager;
@@ -22,6 +23,17 @@ namespace Match3.Presentation.NeighborhoodChallenge {
         public void Setup(InLobbyState lobyState) {
             this.lobbyState = lobyState;
             this.neighborhoodChallengeManager = ServiceLocator.Find<NeighborhoodChallengeManager>();
+            lobyState.RequestLeaderBoard(ShowLeaderboard, () => { });
+        }
+
+        /// <summary>
+        /// Shows the player's rank and score, then one line a ranking, for example "1. Azar 900".
+        /// </summary>
+        private void ShowLeaderboard(LeaderboardRanking[] rankings, ChallengeData challenge, UserInfo userInfo) {
+            var text = string.Format("{0}: rank {1}, score {2}", challenge.name, userInfo.Rank(), userInfo.Score());
+            foreach (var ranking in rankings)
+                text += string.Format("\n{0}. {1} {2}", ranking.rank, ranking.username, ranking.score);
+            leaderboardText.text = text;
         }
 
         void Update() {

@@ -25,7 +25,7 @@ namespace Match3.Presentation.NeighborhoodChallenge {
                 // fade starts.
                 Base.gameManager.stateLoader.Fade(() => {
                     Base.gameManager.ClosePopup(true);
-                    Base.gameManager.OpenState<State_NeighborhoodChallengeLobby>().Setup(lobbyState);
+                    Base.gameManager.OpenState<LobbyPresentationState>().Setup(lobbyState);
                 });
             } else if (currentState is NotLoggedState) {
                 Base.gameManager.ClosePopup(true);

@@ -1,0 +1,8 @@
+namespace Match3.Network
+{
+    public enum HTTPRequestType
+    {
+        GET,
+        POST
+    }
+}
