@@ -1,4 +1,10 @@
 using System.Collections.Generic;
+using Match3.Data.Configuration;
+using Match3.Foundation.Base.Configuration;
+using Match3.Foundation.Base.ServiceLocating;
+using Match3.Game.NeighborhoodChallenge;
+using Match3.Network;
+using Match3.Presentation.NeighborhoodChallenge;
 using SeganX;
 using UnityEngine;
 
@@ -18,6 +24,10 @@ public class GameManager : Base
 
     [SerializeField] private List<GameState> statePrefabs = new List<GameState>();
     [SerializeField] private List<GameState> popupPrefabs = new List<GameState>();
+    [SerializeField] private ServerConfigSO serverConfig;
+    [SerializeField] private NeighborhoodChallengeLifeRegenerationConfigurer challengeLifeConfigurer;
+    [SerializeField] private UnityServerConnection serverConnection;
+    [SerializeField] private NeighborhoodChallengePresentationManager challengePresentationManager;
 
     private readonly List<GameState> states = new List<GameState>();
     private readonly List<GameState> popups = new List<GameState>();
@@ -40,6 +50,21 @@ public class GameManager : Base
     private void Awake()
     {
         gameManager = this;
+    }
+
+    /// <summary>
+    /// Registers the services and configurations, then starts the neighborhood challenge.
+    /// </summary>
+    private void Start()
+    {
+        var configurationManager = new ConfigurationManager();
+        ServiceLocator.Register(configurationManager);
+        challengeLifeConfigurer.RegisterSelf(configurationManager);
+        ServiceLocator.Register(serverConfig);
+        ServiceLocator.Register<ServerConnection>(serverConnection);
+        ServiceLocator.Register<IUserProfile>(profiler);
+        ServiceLocator.Register(new NeighborhoodChallengeManager());
+        challengePresentationManager.Init();
     }
 
     /// <summary>

@@ -103,8 +103,9 @@ namespace Match3.Game.NeighborhoodChallenge
         }
 
         /// <summary>
-        /// Playing costs a life; without one the player stays in the lobby. At the level's end its
-        /// score is submitted and the playing state returns to the lobby.
+        /// Playing costs a life; without one the player stays in the lobby. When the level ends its
+        /// score is submitted (a won level scores the moves left, a lost one nothing) and the
+        /// playing state returns to the lobby.
         /// </summary>
         public void OpenLevel(LevelConfig levelConfig, int index)
         {
@@ -115,10 +116,12 @@ namespace Match3.Game.NeighborhoodChallenge
                 return;
             }
 
-            var levelScoreController = new LevelScoreController(this);
-            Base.gameManager.state_Game.onLevelEnd = score =>
-                levelScoreController.SubmitLevelScore(score, () => playingState.SubmitScore(score), playingState.ExitGame);
-            Base.gameManager.OpenLevel(levelConfig, index);
+            var game = Base.gameManager.OpenLevel(levelConfig, index);
+            game.onLevelEnd = won =>
+            {
+                var score = won ? game.levelManager.Moves : 0;
+                new LevelScoreController(this).SubmitLevelScore(score, () => playingState.SubmitScore(score), playingState.ExitGame);
+            };
         }
     }
 }
