@@ -36,8 +36,8 @@ public partial class Scene
         Set(ServerConnection, "timeOut", 10f);
         Set(GameManager, "serverConnection", ServerConnection);
         Set(GameManager, "challengePresentationManager", Make<NeighborhoodChallengePresentationManager>("NeighborhoodChallenge", GameManager.transform));
-        Set(GameManager, "serverConfig", JsonUtility.FromJson<ServerConfigSO>(Resource("ServerConfig.json")));
-        Set(GameManager, "challengeLifeConfigurer", JsonUtility.FromJson<NeighborhoodChallengeLifeRegenerationConfigurer>(Resource("NeighborhoodChallengeLifeRegeneration.json")));
+        GameManager.serverConfig = JsonUtility.FromJson<ServerConfigSO>(Resource("ServerConfig.json"));
+        GameManager.configurations.Add(JsonUtility.FromJson<NeighborhoodChallengeLifeRegenerationConfigurer>(Resource("NeighborhoodChallengeLifeRegeneration.json")));
     }
 
     private static string Resource(string name)

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Match3.Data.Configuration;
 using Match3.Foundation.Base.Configuration;
 using Match3.Foundation.Base.ServiceLocating;
+using Match3.Foundation.Unity.Configuration;
 using Match3.Game.NeighborhoodChallenge;
 using Match3.Network;
 using Match3.Presentation.NeighborhoodChallenge;
@@ -21,11 +21,11 @@ public class GameManager : Base
     public TutorialManager tutorialManager;
     public StateLoader stateLoader;
     public List<LevelConfig> levelConfigs = new List<LevelConfig>();
+    public ServerConfigSO serverConfig;
+    public List<ScriptableConfiguration> configurations = new List<ScriptableConfiguration>();
 
     [SerializeField] private List<GameState> statePrefabs = new List<GameState>();
     [SerializeField] private List<GameState> popupPrefabs = new List<GameState>();
-    [SerializeField] private ServerConfigSO serverConfig;
-    [SerializeField] private NeighborhoodChallengeLifeRegenerationConfigurer challengeLifeConfigurer;
     [SerializeField] private UnityServerConnection serverConnection;
     [SerializeField] private NeighborhoodChallengePresentationManager challengePresentationManager;
 
@@ -53,13 +53,18 @@ public class GameManager : Base
     }
 
     /// <summary>
-    /// Registers the services and configurations, then starts the neighborhood challenge.
+    /// On launch: registers the configurations, the server settings and connection, the profile and
+    /// the neighborhood challenge, then starts the challenge's presentation.
     /// </summary>
     private void Start()
     {
         var configurationManager = new ConfigurationManager();
         ServiceLocator.Register(configurationManager);
-        challengeLifeConfigurer.RegisterSelf(configurationManager);
+        foreach (var configuration in configurations)
+        {
+            configuration.RegisterSelf(configurationManager);
+        }
+
         ServiceLocator.Register(serverConfig);
         ServiceLocator.Register<ServerConnection>(serverConnection);
         ServiceLocator.Register<IUserProfile>(profiler);
