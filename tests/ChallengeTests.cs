@@ -168,7 +168,7 @@ public class ChallengeTests : IDisposable
     }
 
     [Fact]
-    public void LivesComeBackOneARegenerationAndPlayNeedsOne()
+    public void LivesAreSpentUntilNoneAndComeBackOneEachRegeneration()
     {
         var life = scene.Challenge.RegenerativeLife();
         for (int i = 0; i < 5; i++)
