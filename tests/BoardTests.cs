@@ -21,7 +21,7 @@ public class BoardTests
         "YYGYG"
     };
 
-    private static LevelConfig Level(int moves, string[] rows, params (GoalType type, int count)[] goals)
+    internal static LevelConfig Level(int moves, string[] rows, params (GoalType type, int count)[] goals)
     {
         var width = rows[0].Length;
         var cells = new List<CellConfig>();

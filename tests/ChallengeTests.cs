@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -111,32 +110,7 @@ public class ChallengeTests : IDisposable
     private static LevelConfig OneMoveLevel()
     {
         var rows = new[] { "BGYGYBG", "BYGYGYB", "RRGRYGY", "BGYGBYG", "YYGYGBY", "GBYBYGB", "YGBGBYG" };
-        var cells = new List<CellConfig>();
-        for (int row = 0; row < 7; row++)
-        {
-            for (int column = 0; column < 7; column++)
-            {
-                var ground = new BaseItemConfig { itemType = ItemType.PrimaryItem, primaryType = PrimaryItemType.Normal };
-                cells.Add(new CellConfig
-                {
-                    cItemsArr = row == 0 ? new[] { ground, new BaseItemConfig { itemType = ItemType.EntranceItem } } : new[] { ground },
-                    itemsArr = new[] { new BaseItemConfig { itemType = ItemType.MatchItem, colorType = (ItemColorType)("RGBPUY".IndexOf(rows[row][column]) + 1) } }
-                });
-            }
-        }
-
-        return new LevelConfig
-        {
-            moves = 2,
-            goals = { new GoalConfig { goalType = GoalType.RedMatchItem, count = 3 } },
-            boardConfig = new BoardConfig
-            {
-                boardWidth = 7,
-                cells = cells.ToArray(),
-                itemCreationConfig = new ItemCreationConfig { GreenMatchItemChance = 1, YellowMatchItemChance = 1 },
-                mainBorderConfigs = new[] { new BorderConfig(1, 0) }
-            }
-        };
+        return BoardTests.Level(2, rows, (GoalType.RedMatchItem, 3));
     }
 
     [Fact]
