@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using Match3.Data.Configuration;
 using Match3.Foundation.Base.ServiceLocating;
 using Match3.Game.NeighborhoodChallenge;
