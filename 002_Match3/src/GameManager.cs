@@ -2,6 +2,9 @@ using System.Collections.Generic;
 using Match3.Foundation.Base.Configuration;
 using Match3.Foundation.Base.ServiceLocating;
 using Match3.Foundation.Unity.Configuration;
+using Match3.Game.NeighborhoodChallenge;
+using Match3.Network;
+using Match3.Presentation.NeighborhoodChallenge;
 using SeganX;
 using UnityEngine;
 
@@ -23,6 +26,8 @@ public class GameManager : Base
 
     [SerializeField] private List<GameState> statePrefabs = new List<GameState>();
     [SerializeField] private List<GameState> popupPrefabs = new List<GameState>();
+    [SerializeField] private UnityServerConnection serverConnection;
+    [SerializeField] private NeighborhoodChallengePresentationManager challengePresentationManager;
 
     private readonly List<GameState> states = new List<GameState>();
     private readonly List<GameState> popups = new List<GameState>();
@@ -48,7 +53,9 @@ public class GameManager : Base
     }
 
     /// <summary>
-    /// On launch: registers the configurations, then creates and initializes the market.
+    /// On launch: registers the configurations, the server settings and connection, the profile and
+    /// the neighborhood challenge, creates and initializes the market, then starts the challenge's
+    /// presentation.
     /// </summary>
     private void Start()
     {
@@ -59,9 +66,14 @@ public class GameManager : Base
             configuration.RegisterSelf(configurationManager);
         }
 
+        ServiceLocator.Register(serverConfig);
+        ServiceLocator.Register<ServerConnection>(serverConnection);
+        ServiceLocator.Register<IUserProfile>(profiler);
+        ServiceLocator.Register(new NeighborhoodChallengeManager());
         var marketInitializer = new MarketInitializer();
         ServiceLocator.Register(marketInitializer.InitializeMarket(serverConfig));
         ServiceLocator.Register(marketInitializer.InitializeMarketFunctionality());
+        challengePresentationManager.Init();
     }
 
     /// <summary>
