@@ -21,7 +21,7 @@ public class BoardTests
         "YYGYG"
     };
 
-    private static LevelConfig Level(int moves, string[] rows, params (GoalType type, int count)[] goals)
+    internal static LevelConfig Level(int moves, string[] rows, params (GoalType type, int count)[] goals)
     {
         var width = rows[0].Length;
         var cells = new List<CellConfig>();
@@ -52,7 +52,7 @@ public class BoardTests
         };
     }
 
-    private static (Scene scene, State_Game game) Open(LevelConfig level)
+    internal static (Scene scene, State_Game game) Open(LevelConfig level)
     {
         var scene = Scene.Build(3);
         var game = scene.OpenLevel(level, -1);
