@@ -52,7 +52,7 @@ public class BoardTests
         };
     }
 
-    private static (Scene scene, State_Game game) Open(LevelConfig level)
+    internal static (Scene scene, State_Game game) Open(LevelConfig level)
     {
         var scene = Scene.Build(3);
         var game = scene.OpenLevel(level, -1);
