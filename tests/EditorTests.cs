@@ -22,7 +22,7 @@ public class EditorTests
 
         Assert.Equal(new[] { ItemType.MatchItem, ItemType.RockItem }, level.boardConfig.GetCellConfig(1, 1).itemsArr.Select(item => item.itemType));
         Assert.False(cell);
-        Assert.Equal("Bro", scene.CellText(1, 1));
+        Assert.Equal("Bro1", scene.CellText(1, 1));
 
         scene.Click(1, 1, true);
         scene.Click(1, 1, true);
