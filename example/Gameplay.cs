@@ -196,7 +196,7 @@ static partial class Program
     {
         switch (gameEvent)
         {
-                        case TileGeneratedEvent e: return "TileGeneratedEvent (" + DescribeTile(e.tile) + " on the stack at " + e.tileStack.Position() + ")";
+            case TileGeneratedEvent e: return "TileGeneratedEvent (" + DescribeTile(e.tile) + " on the stack at " + e.tileStack.Position() + ")";
             case CellGeneratedEvent e: return "CellGeneratedEvent (" + e.cell.GetType().Name + " on " + e.cellStack.Position() + ")";
             case LevelResumeWithExtraMoveEvent e: return "LevelResumeWithExtraMoveEvent (extraMoveCount " + e.extraMoveCount + ")";
             case ExtraMoveBoughtEvent e: return "ExtraMoveBoughtEvent (cost " + e.cost + ")";
