@@ -1,37 +1,23 @@
 // Plain stand-in for the Spine animation runtime (Spine, Spine.Unity): SkeletonGraphic whose
-// AnimationState remembers the animation set on each track (CurrentAnimation = the last one set) and
-// whose Skeleton hands out bones by name (at the skeleton's origin unless the host moves them).
+// AnimationState remembers the last animation set (CurrentAnimation) and whose Skeleton hands out
+// bones by name (at the skeleton's origin unless the host moves them).
 using System.Collections.Generic;
 
 namespace Spine
 {
     public class AnimationState
     {
-        readonly Dictionary<int, TrackEntry> tracks = new Dictionary<int, TrackEntry>();
-
         public string CurrentAnimation { get; private set; }
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
             CurrentAnimation = animationName;
-            return tracks[trackIndex] = new TrackEntry(trackIndex, animationName, loop);
+            return new TrackEntry();
         }
-
-        public TrackEntry GetCurrent(int trackIndex) => tracks.TryGetValue(trackIndex, out var entry) ? entry : null;
     }
 
     public class TrackEntry
     {
-        internal TrackEntry(int trackIndex, string animationName, bool loop)
-        {
-            TrackIndex = trackIndex;
-            AnimationName = animationName;
-            Loop = loop;
-        }
-
-        public int TrackIndex { get; }
-        public string AnimationName { get; }
-        public bool Loop { get; }
         public float TimeScale { get; set; } = 1;
     }
 

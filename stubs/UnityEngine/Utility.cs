@@ -70,7 +70,6 @@ namespace UnityEngine
 
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type) => JsonSerializer.Deserialize(json, type, options);
-        public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), options);
 
         // As the engine: an object's members are its public and [SerializeField] fields, by name.
         static void SerializedFieldsOnly(JsonTypeInfo info)

@@ -13,10 +13,6 @@ namespace UnityEngine
         volatile bool done;
         string body, failure;
 
-        public WWW(string url) : this(url, null, null)
-        {
-        }
-
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
