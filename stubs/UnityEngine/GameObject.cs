@@ -11,10 +11,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool prefab, live;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -45,8 +41,6 @@ namespace UnityEngine
             components.Add(c);
             if (c is MonoBehaviour mb) Engine.behaviours.Add(mb);
         }
-
-        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type type)
         {
