@@ -12,8 +12,8 @@ namespace Match3.Game.NeighborhoodChallenge {
         private string baseUrl;
 
         /// <summary>
-        /// ServerConnection and ServerConfigSO must be registered with the ServiceLocator before any
-        /// handler is constructed.
+        /// ServerConnection and ServerConfigSO must be registered with the ServiceLocator before
+        /// any handler is constructed.
         /// </summary>
         protected ServerRequestHandler() {
             serverConnection = ServiceLocator.Find<ServerConnection>();
