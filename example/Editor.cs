@@ -137,7 +137,7 @@ static partial class Program
             return;
         }
 
-        if (before != null)
+        if (before != null && boardScene.Game.Level.boardConfig.editMode != EditType.None)
         {
             var changes = after.Where(entry => !before.TryGetValue(entry.Key, out var old) || old != entry.Value).ToList();
             Console.WriteLine(changes.Count == 0 ? "config: no change" : string.Join(Environment.NewLine, changes.Select(entry =>

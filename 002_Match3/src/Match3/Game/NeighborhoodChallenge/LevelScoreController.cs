@@ -44,7 +44,11 @@ namespace Match3.Game.NeighborhoodChallenge
             new AddLevelScoreRequestHandler
             {
                 // The returned total replaces the stored score rather than being added to it.
-                onSuccessAction = (totalScore) => { manager.UserInfo().SetScore(totalScore); onSuccess(); }
+                onSuccessAction = (totalScore) =>
+                {
+                    manager.UserInfo().SetScore(totalScore);
+                    onSuccess();
+                }
             }.Request(score, manager.UserInfo().CurrentChallenge().name);
         }
     }

@@ -7,7 +7,8 @@ using SeganX;
 
 namespace Match3.Presentation.NeighborhoodChallenge {
     /// <summary>
-    /// Lobby screen that shows lives and forwards play and back actions to InLobbyState.
+    /// Lobby screen that shows lives and the leaderboard, and forwards play and back actions to
+    /// InLobbyState.
     /// </summary>
     public class LobbyPresentationState : GameState {
         public Text lifeText;
