@@ -53,18 +53,25 @@ static partial class Program
             // Real time passes: frames are stepped with the time really elapsed, as the engine does.
             var seconds = double.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture);
             BoardScene();
-            var clock = Stopwatch.StartNew();
-            var last = 0.0;
-            while (clock.Elapsed.TotalSeconds < seconds)
-            {
-                Thread.Sleep(15);
-                var now = clock.Elapsed.TotalSeconds;
-                Engine.Step((float)(now - last));
-                last = now;
-            }
-
+            RunRealTime(elapsed => elapsed >= seconds);
             PrintBoard();
         };
+    }
+
+    // Steps frames with the real time elapsed, as the engine does: at least one, then until done
+    // says so, given the seconds passed.
+    static void RunRealTime(Func<double, bool> done)
+    {
+        var clock = Stopwatch.StartNew();
+        var last = 0.0;
+        do
+        {
+            Thread.Sleep(15);
+            var now = clock.Elapsed.TotalSeconds;
+            Engine.Step((float)(now - last));
+            last = now;
+        }
+        while (!done(last));
     }
 
     // Runs one board command: needs a level open except for "level"; false from the input means it

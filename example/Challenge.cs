@@ -3,9 +3,7 @@
 // real time elapsed (as the engine does, so requests and their timeout behave) until nothing has
 // changed for a second, then the screen, the challenge's user info, lives and the log are printed.
 using System;
-using System.Diagnostics;
 using System.Linq;
-using System.Threading;
 using Match3.Presentation.NeighborhoodChallenge;
 using UnityEngine;
 
@@ -82,22 +80,19 @@ static partial class Program
     // countdown aside) have not changed for a second, at most 20 seconds.
     static void RunUntilQuiet(Scene scene)
     {
-        var clock = Stopwatch.StartNew();
-        double last = 0, quietSince = 0;
+        double quietSince = 0;
         var before = Shown(scene);
-        while (clock.Elapsed.TotalSeconds - quietSince < 1 && clock.Elapsed.TotalSeconds < 20)
+        RunRealTime(elapsed =>
         {
-            Thread.Sleep(15);
-            var now = clock.Elapsed.TotalSeconds;
-            Engine.Step((float)(now - last));
-            last = now;
             var screen = Shown(scene);
             if (screen != before)
             {
                 before = screen;
-                quietSince = now;
+                quietSince = elapsed;
             }
-        }
+
+            return elapsed - quietSince >= 1 || elapsed >= 20;
+        });
     }
 
     static string Shown(Scene scene)

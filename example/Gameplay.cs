@@ -2,9 +2,7 @@
 // made, what its EventManager listeners were told, and what came back.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
-using System.Threading;
 using Match3.Foundation.Base.EventManagement;
 using Match3.Foundation.Base.Pooling;
 using Match3.Foundation.Base.ServiceLocating;
@@ -89,10 +87,10 @@ static partial class Program
                 delegator.Destroy(new ColoredTile(ColorNamed(word)), t => { pending--; Console.WriteLine($"{Time.time - start:0.00} s: back {DescribeTile(t)}"); });
         }
         Console.WriteLine("playing: " + PresentationObjects(root));
-        RunGameplayFrames(() => pending == 0);
+        RunRealTime(elapsed => pending == 0 || elapsed >= 10);
         Console.WriteLine("played: " + PresentationObjects(root));
         controller.GetPresentationHandler<DefaultDestructionPresentationHandler>().Clear();
-        RunGameplayFrames(() => true);
+        RunRealTime(elapsed => true);
         Console.WriteLine("cleared: " + PresentationObjects(root));
         UnityEngine.Object.Destroy(root);
     }
@@ -110,21 +108,6 @@ static partial class Program
         foreach (Transform child in root.transform)
             names.Add(child.name + (child.gameObject.activeSelf ? " (active)" : " (inactive)"));
         return names.Count == 0 ? "none" : string.Join(", ", names);
-    }
-
-    // At least one frame, then frames with the real time elapsed until done (at most 10 s).
-    static void RunGameplayFrames(Func<bool> done)
-    {
-        var clock = Stopwatch.StartNew();
-        var last = 0.0;
-        do
-        {
-            Thread.Sleep(16);
-            var now = clock.Elapsed.TotalSeconds;
-            Engine.Step((float)(now - last));
-            last = now;
-        }
-        while (!done() && last < 10);
     }
 
     // convert gas COLOR CELL COUNTDOWN [CELL:STARTCOUNTDOWN...]
