@@ -183,6 +183,22 @@ public class BoardTests
     }
 
     [Fact]
+    public void AGainedGoalShowsItsCountAgainWhenTheLevelIsSetUpAgain()
+    {
+        var (scene, game) = Open(Level(10, Rows, (GoalType.RedMatchItem, 3), (GoalType.BlueMatchItem, 5)));
+        scene.Click(2, 2);
+        scene.Click(2, 3);
+        scene.Settle();
+        Assert.Equal(new[] { "RedMatchItem done", "BlueMatchItem 2" }, scene.Goals());
+
+        game.Setup(game.Level, -1);
+        scene.Settle();
+
+        Assert.Equal(new[] { "RedMatchItem 3", "BlueMatchItem 5" }, scene.Goals());
+        Assert.All(game.GetComponentsInChildren<GoalCounter>(), counter => Assert.True(counter.GetComponentInChildren<SeganX.LocalText>(true).gameObject.activeSelf));
+    }
+
+    [Fact]
     public void LevelIsLostWhenNoMoveIsLeft()
     {
         var (scene, game) = Open(Level(1, Rows, (GoalType.RedMatchItem, 5)));

@@ -142,6 +142,29 @@ public class ChallengeTests : IDisposable
     }
 
     [Fact]
+    public void WithNoActiveChallengeTheLobbyOpensAndItsFailedRequestsAreReported()
+    {
+        // Only the ended challenge is left: the server answers the rank and the score with an error.
+        AddPlayer("Sara", 0);
+        server.challenges.RemoveAll(challenge => challenge.name == "neighborhood-cup");
+        scene.GameManager.levelConfigs[0] = OneMoveLevel();
+        scene.EnterChallenge();
+        Until(() => Lobby);
+        Assert.Null(scene.Challenge.UserInfo().CurrentChallenge());
+
+        var failed = false;
+        ((InLobbyState)scene.Challenge.CurrentState()).RequestLeaderBoard((rankings, challenge, user) => { }, () => failed = true);
+        Until(() => failed);
+
+        Lobby.Play();
+        scene.Settle();
+        scene.Click(2, 2);
+        scene.Click(2, 3);
+        Until(() => Lobby);
+        Assert.Equal("player/inc-score", server.requests.Last());
+    }
+
+    [Fact]
     public void LivesAreSpentUntilNoneAndComeBackOneEachRegeneration()
     {
         var life = scene.Challenge.RegenerativeLife();

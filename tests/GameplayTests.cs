@@ -75,6 +75,7 @@ public class GameplayTests
         Assert.NotSame(old, cellStack.CurrentTileStack());
         Assert.Equal(new Tile[] { tile }, cellStack.CurrentTileStack().Tiles());
         Assert.Equal(new Vector2Int(2, 3), cellStack.CurrentTileStack().Position());
+        Assert.Same(tile, generated.tiles[1]);
         Assert.Same(cellStack.CurrentTileStack(), Assert.IsType<TileStackGeneratedEvent>(events[2]).tileStack);
     }
 

@@ -49,6 +49,22 @@ public class ObstaclesTests
     }
 
     [Fact]
+    public void AWoodCoveredPieceStartsNoRun()
+    {
+        // Wood over the red at (2,0): swapping (2,2) with (2,3) lines up R R R behind it.
+        var level = BoardTests.Level(10, new[] { "BGYGY", "BYGYG", "RRGRY", "BGYGB", "YYGYG" }, (GoalType.RedMatchItem, 5));
+        var cell = level.boardConfig.cells[2 * 5];
+        cell.itemsArr = cell.itemsArr.Append(new BaseItemConfig { itemType = ItemType.WoodItem, level = 2 }).ToArray();
+        var (scene, _) = BoardTests.Open(level);
+
+        Move(scene, 2, 2, 2, 3);
+
+        Assert.Equal(new[] { "RedMatchItem 5" }, scene.Goals());
+        Assert.Equal("10", scene.MovesText);
+        Assert.Equal("Rwo2", scene.CellText(2, 0));
+    }
+
+    [Fact]
     public void StatueIsFreedOnceNoGrassIsLeftOverIt()
     {
         // Two statues under grass in rows 2 and 4; the run takes the grass off the first only.
@@ -76,6 +92,32 @@ public class ObstaclesTests
 
         Assert.Equal("va1", scene.CellText(2, 2));
         Assert.Equal(4, Count(scene, "P"));
+    }
+
+    [Fact]
+    public void FlowersWithNoPieceToTurnPinkStillEndTheMove()
+    {
+        // Blocks (#) with rockets (r) around the vase (v) and one rocket aside; no piece to turn
+        // pink and no entrance.
+        var level = BoardTests.Level(10, new[] { "#r###", "rvr#r" }, (GoalType.PinkMatchItem, 4));
+        for (int i = 0; i < 10; i++)
+        {
+            var code = "#r###rvr#r"[i];
+            var cell = level.boardConfig.cells[i];
+            cell.cItemsArr = new[] { new BaseItemConfig { itemType = ItemType.PrimaryItem, primaryType = code == '#' ? PrimaryItemType.Block : PrimaryItemType.Normal } };
+            cell.itemsArr = code == '#' ? new BaseItemConfig[0]
+                : new[] { new BaseItemConfig { itemType = code == 'v' ? ItemType.VaseItem : ItemType.ExplosiveItem, explosiveType = ExplosiveItemType.Rocket } };
+        }
+
+        var (scene, _) = BoardTests.Open(level);
+
+        Move(scene, 0, 1, 0, 1);
+        Move(scene, 1, 0, 1, 0);
+        Move(scene, 1, 2, 1, 2);
+        Assert.Equal("va1", scene.CellText(1, 1));
+        Move(scene, 1, 4, 1, 4);
+
+        Assert.Equal("6", scene.MovesText);
     }
 
     [Fact]

@@ -76,6 +76,43 @@ public class SpecialsTests
     }
 
     [Fact]
+    public void AFullRainbowMeterWithNoCellToTakeTheRainbowStillEndsTheMove()
+    {
+        // Every cell forbids rainbows; the blast of the level above fills the meter.
+        var scene = Scene.Build(3);
+        var level = Scene.LoadLevel(Path.Combine(AppContext.BaseDirectory, "Resources", "Specials", "specials_blast.json"));
+        foreach (var cell in level.boardConfig.cells)
+        {
+            cell.cItemsArr = cell.cItemsArr.Append(new BaseItemConfig { itemType = ItemType.Forbidden_Rainbow }).ToArray();
+        }
+
+        var game = scene.OpenLevel(level, -1);
+        scene.Settle();
+        scene.Click(4, 2);
+        scene.Click(4, 2);
+        scene.Settle();
+        Assert.Contains("analytics: AnalyticsData_Ingame_Create_Rainbow", scene.NewLog());
+        Assert.Equal(0, Count<RainbowItemPresenter>(game));
+
+        // The move ended: the hint's move is taken.
+        var move = game.GetComponentInChildren<GuidePresenter>().GetAvailableGuide();
+        scene.Drag(move.row, move.column, move.guideDir.ToString().ToLower());
+        scene.Settle();
+        Assert.Equal("8", scene.MovesText);
+    }
+
+    [Fact]
+    public void RocketBucketShowsTheGraphicOfItsColour()
+    {
+        var level = BoardTests.Level(10, new[] { "BGYGY", "BYGYG", "RRGRY", "BGYGB", "YYGYG" }, (GoalType.RedMatchItem, 5));
+        level.boardConfig.cells[0].itemsArr[0] = new BaseItemConfig { itemType = ItemType.ExplosiveItem, explosiveType = ExplosiveItemType.RocketBucket, colorType = ItemColorType.Blue };
+        var (scene, _) = BoardTests.Open(level);
+
+        var graphic = scene.Cell(0, 0).GetExplosiveItemPresenter().GetComponentInChildren<ExplosiveGraphicPresenter>();
+        Assert.Equal("ExplosiveGraphic7(Clone)", graphic.name);
+    }
+
+    [Fact]
     public void SwappedExplosiveBlastsWithoutAMatch()
     {
         var (scene, _) = Open("specials_blast");

@@ -561,14 +561,17 @@ public class BoardPresenter : Base
     }
 
     /// <summary>
-    /// onFinish runs after the last rainbow lands. It is never called when no target cell was
-    /// found.
+    /// onFinish runs after the last rainbow lands, or at once when no target cell was found.
     /// </summary>
     private void CreateRainbows(int rainbowCount, System.Action onFinish)
     {
         AnalyticsManager.SendEvent(new AnalyticsData_Ingame_Create_Rainbow());
 
         var targetCellPresenters = GetRandomTargetCells(rainbowCount);
+        if (targetCellPresenters.Count == 0)
+        {
+            onFinish();
+        }
         var finishCount = 0;
         for (var i = 0; i < targetCellPresenters.Count; i++)
         {
@@ -605,11 +608,16 @@ public class BoardPresenter : Base
 
     /// <summary>
     /// Iterates backwards because each flower symbol is removed from the list inside the loop.
-    /// Symbols beyond the number of target cells are kept for the next settle.
+    /// Symbols beyond the number of target cells are kept for the next settle; with no target cell
+    /// onFinish runs at once.
     /// </summary>
     private void CreateAndMoveFlowers(System.Action onFinish)
     {
         var cellPresenters = GetRandomTargetCellsForFlowers(flowerSymbols.Count);
+        if (cellPresenters.Count == 0)
+        {
+            onFinish();
+        }
         var finishCount = 0;
         for (var i = cellPresenters.Count - 1; i >= 0; i--)
         {
@@ -1867,12 +1875,12 @@ public class BoardPresenter : Base
                         }
 
                         // The breaking cell becomes the start of the next run when it holds a
-                        // match item; otherwise the run restarts as colourless.
+                        // match item and no wood; otherwise the run restarts as colourless.
                         lastTypeChangeIndex = secondForCounter;
                         lastType = ItemColorType.None;
 
                         instantMatchList = new List<CellPresenter>();
-                        if (currentCell && currentCell.GetMatchItemPresenter())
+                        if (currentCell && currentCell.GetMatchItemPresenter() && !currentCell.HasItemOfType(ItemType.WoodItem))
                         {
                             instantMatchList.Add(currentCell);
                             lastType = currentCell.GetMatchItemPresenter().ColorType;

@@ -211,13 +211,13 @@ public class CellPresenter : Base, IBeginDragHandler, IDragHandler, IEndDragHand
 
             boatStartPositionAfterTeleport = boatTargetCellPosition;
 
-            // Entry point is 32 units outside the target cell on its entry side, so Up puts it
-            // below and Down above, the reverse of the exit offsets.
+            // Entry point is 32 units outside the target cell on its entry side, as the exit
+            // offsets are on the exit side.
             switch (boatTargetCellPresenter.riverTeleportEnterDir) {
                 case Dir.Left: boatStartPositionAfterTeleport.x -= 32f; break;
                 case Dir.Right: boatStartPositionAfterTeleport.x += 32f; break;
-                case Dir.Up: boatStartPositionAfterTeleport.y -= 32f; break;
-                case Dir.Down: boatStartPositionAfterTeleport.y += 32f; break;
+                case Dir.Up: boatStartPositionAfterTeleport.y += 32f; break;
+                case Dir.Down: boatStartPositionAfterTeleport.y -= 32f; break;
             }
         }
     }

@@ -61,12 +61,13 @@ public class ChainItemPresenter : BaseItemPresenter
                     }
 
                     result.stop = true;
-                    // The effect is delayed but level is decreased now, so the closure reads the
-                    // new level. Example: a hit at 3 sets level to 2 and plays "level_3_to_2".
+                    // The effect is delayed, so the closure keeps the level of this hit. Example: a
+                    // hit at 3 sets level to 2 and plays "level_3_to_2".
+                    var hitLevel = level;
                     DelayCall(effectDelay, () =>
                     {
                         gameManager.fxPresenter.PlayChainAudio();
-                        graphic.AnimationState.SetAnimation(0, "level_" + (level + 1) + "_to_" + (level), false);
+                        graphic.AnimationState.SetAnimation(0, "level_" + hitLevel + "_to_" + (hitLevel - 1), false);
                         Instantiate(destroyParticlePrefab, pos, Quaternion.identity, transform);
                     });
                     level--;

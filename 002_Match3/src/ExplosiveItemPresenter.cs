@@ -37,11 +37,11 @@ public class ExplosiveItemPresenter : BaseItemPresenter
     public override BaseItemPresenter Setup(IItemData itemData, Func<GoalType, int> onGoalProgress)
     {
         ExplosiveItemData explosiveItemData = MonoEx.As<ExplosiveItemData>(itemData);
+        ColorType = explosiveItemData.ColorType;
         graphic = Instantiate(
             graphics[GetSpriteIndex(explosiveItemData.ExplosiveType)],
             transform);
 
-        ColorType = explosiveItemData.ColorType;
         ExplosiveType = explosiveItemData.ExplosiveType;
 
         return this;

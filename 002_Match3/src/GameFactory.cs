@@ -34,7 +34,7 @@ public class GameFactory : MonoBehaviour
         var itemPrefab = prefabs.itemPresenters.Find(x => x.ItemType() == itemData.GetItemType());
         if(itemPrefab == null)
         {
-            return prefabs.itemPresenters[0];
+            return prefabs.itemPresenters[0].Clone<BaseItemPresenter>(parent, false);
         }
 
         return itemPrefab.Clone<BaseItemPresenter>(parent, false).Setup(itemData, onGoalProgress);

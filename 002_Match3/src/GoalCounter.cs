@@ -45,6 +45,7 @@ public class GoalCounter : MonoBehaviour
         remainGoalCountGui = remainGoalCount = maxGoalCount;
 
         remainGoalText.SetText(remainGoalCountGui.ToString());
+        remainGoalText.gameObject.SetActive(true);
         tickGameObject.SetActive(false);
     }
 

@@ -43,10 +43,11 @@ public class GrassItemPresenter : BaseItemPresenter
                     }
 
                     result.stop = true;
+                    var hitLevel = level;
                     DelayCall(effectDelay, () =>
                     {
-                        // level is already decreased when this runs, so a hit at 2 plays "2_1".
-                        graphic.AnimationState.SetAnimation(0, (level + 1) + "_" + level, false);
+                        // Plays the level of this hit, so a hit at 2 plays "2_1".
+                        graphic.AnimationState.SetAnimation(0, hitLevel + "_" + (hitLevel - 1), false);
                     });
 
                     level--;

@@ -50,11 +50,12 @@ public class IceItemPresenter : BaseItemPresenter
                     }
 
                     result.stop = true;
+                    var hitLevel = level;
                     DelayCall(effectDelay, () =>
                     {
                         gameManager.fxPresenter.PlayIceAudio();
-                        // Reads the decreased level. Example: a hit at 3 plays "3_2".
-                        graphic.AnimationState.SetAnimation(0, (level + 1) + "_" + (level), false);
+                        // Plays the level of this hit. Example: a hit at 3 plays "3_2".
+                        graphic.AnimationState.SetAnimation(0, hitLevel + "_" + (hitLevel - 1), false);
                     });
                     level--;
                 }

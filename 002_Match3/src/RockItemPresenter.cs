@@ -68,14 +68,15 @@ public class RockItemPresenter : BaseItemPresenter
                     result.remove = true;
                 }
 
-                // Decremented before the delayed call, so the animation name uses the new level: 2
-                // -> 1 plays "level_1_to_2".
+                // Decremented before the delayed call, which keeps the new level of this hit: 2 -> 1
+                // plays "level_1_to_2".
                 level--;
 
+                var newLevel = level;
                 DelayCall(effectDelay, () =>
                 {
                     gameManager.fxPresenter.PlayRockBreakAudio();
-                    graphic.AnimationState.SetAnimation(0, "level_" + (2 - level) + "_to_" + (3 - level), false);
+                    graphic.AnimationState.SetAnimation(0, "level_" + (2 - newLevel) + "_to_" + (3 - newLevel), false);
                 });
 
                 break;

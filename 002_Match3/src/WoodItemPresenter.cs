@@ -51,11 +51,12 @@ public class WoodItemPresenter : BaseItemPresenter
 
                 result.stop = true;
 
+                var hitLevel = level;
                 DelayCall(effectDelay, () =>
                 {
                     gameManager.fxPresenter.PlayWoodBreakAudio();
-                    // The closure runs after level-- below, so a hit at 2 plays "level_2_to_1".
-                    graphic.AnimationState.SetAnimation(0, "level_" + (level + 1) + "_to_" + level, false);
+                    // Plays the level of this hit, so a hit at 2 plays "level_2_to_1".
+                    graphic.AnimationState.SetAnimation(0, "level_" + hitLevel + "_to_" + (hitLevel - 1), false);
                 });
 
                 level--;

@@ -29,6 +29,7 @@ namespace Match3.Game.Gameplay {
             // The position is set after the stack is attached, so it matches the cell it now
             // belongs to.
             tileStack.SetPosition(cellStack.Position());
+            generatedObjectsData.tiles.Add(tile);
             ServiceLocator.Find<EventManager>()
                 .Propagate(new SubSystems.General.TileStackGeneratedEvent(tileStack), this);
         }

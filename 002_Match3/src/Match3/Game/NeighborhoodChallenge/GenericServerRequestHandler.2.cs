@@ -19,7 +19,7 @@ namespace Match3.Game.NeighborhoodChallenge {
             Action<string> onFailAction) {
             this.onSuccessAction = onSuccessAction;
             this.onFailAction = onFailAction;
-            RequestFromServer(request, body => { TryParseBody(body); });
+            RequestFromServer(request, body => { TryParseBody(body); }, onFailAction);
         }
     }
 }

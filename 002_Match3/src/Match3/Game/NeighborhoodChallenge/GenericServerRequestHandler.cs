@@ -18,7 +18,7 @@ namespace Match3.Game.NeighborhoodChallenge
 
         protected void GenericRequestFromServer(HTTPRequest request)
         {
-            RequestFromServer(request, TryParseBody);
+            RequestFromServer(request, TryParseBody, result => onFailureAction(default(FailureResult)));
         }
     }
 }

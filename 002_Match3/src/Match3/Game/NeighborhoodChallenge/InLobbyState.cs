@@ -13,17 +13,20 @@ namespace Match3.Game.NeighborhoodChallenge
         }
 
         /// <summary>
-        /// Fetches rank, then score, then rankings, each from the previous success handler. Rank
-        /// and score are stored on the user before onSuccussful runs.
+        /// Fetches rank, then score, then rankings, each from the previous success handler; a failed
+        /// request runs onFailure. Rank and score are stored on the user before onSuccussful runs.
         /// </summary>
         public void RequestLeaderBoard(Action<LeaderboardRanking[], ChallengeData, UserInfo> onSuccussful, Action onFailure)
         {
             // Read once, so the rank and score requests use the same challenge even if the current
             // one changes meanwhile.
-            var currentChallengeName = manager.UserInfo().CurrentChallenge().name;
+            var currentChallengeName = manager.UserInfo().CurrentChallenge()?.name;
             var playerRankRequestHandler = new PlayerRankRequestHandler();
             var playerScoreRequestHandler = new PlayerScoreRequestHandler();
             var leaderboardRankingRequestHandler = new LeaderboardRankingsRequestHandler();
+            playerRankRequestHandler.onFailureAction = _ => onFailure();
+            playerScoreRequestHandler.onFailureAction = _ => onFailure();
+            leaderboardRankingRequestHandler.onFailureAction = _ => onFailure();
 
             playerRankRequestHandler.onSuccessAction = rank =>
             {

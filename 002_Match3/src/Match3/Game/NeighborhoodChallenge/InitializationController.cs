@@ -39,8 +39,9 @@ namespace Match3.Game.NeighborhoodChallenge
 
             playerActiveChallengeRequestHandler.onSuccessAction = challengesNames =>
             {
-                // Expects at least one name; an empty list throws here.
-                manager.TrySetPlayerActiveChallenge(challengesNames[0]);
+                // With no active challenge the player has no current one.
+                if (challengesNames.Count > 0)
+                    manager.TrySetPlayerActiveChallenge(challengesNames[0]);
                 manager.SetInitialized(true);
             };
 

@@ -48,8 +48,9 @@ namespace Match3.Game.NeighborhoodChallenge
                 {
                     manager.UserInfo().SetScore(totalScore);
                     onSuccess();
-                }
-            }.Request(score, manager.UserInfo().CurrentChallenge().name);
+                },
+                onFailureAction = _ => onFailure()
+            }.Request(score, manager.UserInfo().CurrentChallenge()?.name);
         }
     }
 }

@@ -39,10 +39,12 @@ namespace Match3.Game.NeighborhoodChallenge {
             return builder;
         }
 
-        protected void RequestFromServer(HTTPRequest request, System.Action<string> onSuccess) {
+        protected void RequestFromServer(HTTPRequest request, System.Action<string> onSuccess,
+            System.Action<string> onFailure = null) {
             serverConnection.Request(request,
                 response => { TryExtractBody(response, onSuccess); },
                 result => {
+                    onFailure?.Invoke(result);
                 });
         }
 
