@@ -12,7 +12,7 @@ public class BoardTests
     // No initial run of three. Swapping (2,2) with (2,3) makes R R R in row 2; the pieces above
     // then fall and make B B B in column 0 (rows 1-3). Refills are only G and Y, so the red and
     // blue counts are exact.
-    private static readonly string[] Rows =
+    internal static readonly string[] Rows =
     {
         "BGYGY",
         "BYGYG",

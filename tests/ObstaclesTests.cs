@@ -52,7 +52,7 @@ public class ObstaclesTests
     public void AWoodCoveredPieceStartsNoRun()
     {
         // Wood over the red at (2,0): swapping (2,2) with (2,3) lines up R R R behind it.
-        var level = BoardTests.Level(10, new[] { "BGYGY", "BYGYG", "RRGRY", "BGYGB", "YYGYG" }, (GoalType.RedMatchItem, 5));
+        var level = BoardTests.Level(10, BoardTests.Rows, (GoalType.RedMatchItem, 5));
         var cell = level.boardConfig.cells[2 * 5];
         cell.itemsArr = cell.itemsArr.Append(new BaseItemConfig { itemType = ItemType.WoodItem, level = 2 }).ToArray();
         var (scene, _) = BoardTests.Open(level);

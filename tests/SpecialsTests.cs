@@ -104,7 +104,7 @@ public class SpecialsTests
     [Fact]
     public void RocketBucketShowsTheGraphicOfItsColour()
     {
-        var level = BoardTests.Level(10, new[] { "BGYGY", "BYGYG", "RRGRY", "BGYGB", "YYGYG" }, (GoalType.RedMatchItem, 5));
+        var level = BoardTests.Level(10, BoardTests.Rows, (GoalType.RedMatchItem, 5));
         level.boardConfig.cells[0].itemsArr[0] = new BaseItemConfig { itemType = ItemType.ExplosiveItem, explosiveType = ExplosiveItemType.RocketBucket, colorType = ItemColorType.Blue };
         var (scene, _) = BoardTests.Open(level);
 
