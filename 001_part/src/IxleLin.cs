@@ -7,12 +7,14 @@ public class IxleLin
     {
         // Amount and order id are sent as decimal strings, and gameObject must be non-null because
         // only its name is passed.
-        getPlugin().CallStatic("payment", getActivity(), amount + "", phone, orderId + "", description, uid, additionalData, gameObject.name);
+        using (var activity = getActivity())
+            getPlugin().CallStatic("payment", activity, amount + "", phone, orderId + "", description, uid, additionalData, gameObject.name);
     }
 
     public static void verify(GameObject gameObject, string uid, string ipgModel)
     {
-        getPlugin().CallStatic("verify", getActivity(), uid, ipgModel, gameObject.name);
+        using (var activity = getActivity())
+            getPlugin().CallStatic("verify", activity, uid, ipgModel, gameObject.name);
     }
 
     public static bool isSuccessIpg(string ipgModel)
@@ -42,20 +44,23 @@ public class IxleLin
 
     public static void showToast(string message)
     {
-        getPlugin().CallStatic("showToast", getActivity(), message);
+        using (var activity = getActivity())
+            getPlugin().CallStatic("showToast", activity, message);
     }
+
+    private static AndroidJavaObject plugin;
 
     public static AndroidJavaObject getPlugin()
     {
-        // A new Java object is built on every call, and nothing here keeps a reference to it.
-        return new AndroidJavaObject("ir.ralbelix.core.sdk.IxleLin");
+        // The Java object is built on the first call and kept for the later ones.
+        return plugin ?? (plugin = new AndroidJavaObject("ir.ralbelix.core.sdk.IxleLin"));
     }
 
     public static AndroidJavaObject getActivity()
     {
         // The activity is looked up on every call, so it follows whichever activity Unity
-        // currently holds.
-        var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        return unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        // currently holds. The caller disposes the activity it gets.
+        using (var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            return unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
     }
 }

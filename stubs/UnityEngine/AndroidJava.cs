@@ -11,7 +11,7 @@ using JavaSide;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         internal readonly Type javaClass;
         internal readonly object javaObject;
@@ -57,6 +57,11 @@ namespace UnityEngine
             if (field == null)
                 throw new InvalidOperationException("java.lang.NoSuchFieldError: " + fieldName);
             return JavaVM.ToCSharp<FieldType>(field.GetValue(null));
+        }
+
+        /// <summary>Releases the wrapper; the stand-in's Java side holds no native reference to free.</summary>
+        public void Dispose()
+        {
         }
     }
 
