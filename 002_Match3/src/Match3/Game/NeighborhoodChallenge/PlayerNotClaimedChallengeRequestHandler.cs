@@ -14,7 +14,7 @@ namespace Match3.Game.NeighborhoodChallenge
             // bool.ToString gives capitalised "False", so the query carries isActive=False and
             // isClaimed=False.
             var request = BaseRequestBuilder("player/challenge/get-all")
-                .AddParameters("globalUniqueId", "id")
+                .AddParameters("globalUniqueId", GetId())
                 .AddParameters("isActive", false.ToString())
                 .AddParameters("isClaimed", false.ToString());
             GenericRequestFromServer(request.Build());
