@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// The obstacle levels of the example (002_Match3/Resources/Obstacles), played as the README shows
+// The obstacle levels of the example (Resources/Obstacles), played as the README shows
 // them: the scene is seeded with 1 as the example's is, so each run here is the example's run.
 public class ObstaclesTests
 {

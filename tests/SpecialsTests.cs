@@ -4,7 +4,7 @@ using System.Linq;
 using Xunit;
 
 // Special pieces, rainbows, shuffle, hint, powerup, boosters, tutorials and goal carriers, each on
-// a level of 002_Match3/Resources/Specials/.
+// a level of Resources/Specials/.
 public class SpecialsTests
 {
     private static (Scene scene, State_Game game) Open(string name, int levelIndex = -1, params int[] boosters)
