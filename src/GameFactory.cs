@@ -24,8 +24,7 @@ public class GameFactory : MonoBehaviour
 
     public BoatPresenter CreateBoatPresenter(Transform boatsParent, Transform cellTransform)
     {
-        var presenter = prefabs.boatPresenterPrefab.Clone<BoatPresenter>(boatsParent, false);
-        return presenter.Setup(cellTransform);
+        return prefabs.boatPresenterPrefab.Clone<BoatPresenter>(boatsParent, false).Setup(cellTransform);
     }
 
     public BaseItemPresenter CreateItemPresenter(IItemData itemData, Transform parent, Func<GoalType, int> onGoalProgress)
@@ -40,12 +39,12 @@ public class GameFactory : MonoBehaviour
         return itemPrefab.Clone<BaseItemPresenter>(parent, false).Setup(itemData, onGoalProgress);
     }
 
-    public BorderPresenter CreateBorderPresenter(int borderType, int spriteIndex, int dir, Transform parent,
+    public BorderPresenter CreateBorderPresenter(int borderType, int spriteIndex, int dirIndex, Transform parent,
         bool enableRaycastTarget, Action<int, int> onEditSprite)
     {
         // borderType indexes the prefab array directly, so it must be between 0 and the array
         // length minus one.
         var prefab = prefabs.borderPresenterPrefabs[borderType];
-        return prefab.Clone<BorderPresenter>(parent, false).Setup(spriteIndex, dir, enableRaycastTarget, onEditSprite);
+        return prefab.Clone<BorderPresenter>(parent, false).Setup(spriteIndex, dirIndex, enableRaycastTarget, onEditSprite);
     }
 }

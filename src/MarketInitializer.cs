@@ -39,19 +39,19 @@ public class MarketInitializer
     {
         try
         {
-            var mmanager = Activator.CreateInstance(marketType) as MarketManager;
-            mmanager.Initialize(serverConfigSO.serverConfigData);
-            UnityEngine.Debug.Log(mmanager);
+            var marketManager = Activator.CreateInstance(marketType) as MarketManager;
+            marketManager.Initialize(serverConfigSO.serverConfigData);
+            UnityEngine.Debug.Log(marketManager);
 
-            return mmanager;
+            return marketManager;
         }
         catch (Exception e)
         {
             UnityEngine.Debug.LogWarning(e);
-            var mockM = new MockMarketManager();
-            mockM.Initialize(serverConfigSO.serverConfigData);
+            var mockMarketManager = new MockMarketManager();
+            mockMarketManager.Initialize(serverConfigSO.serverConfigData);
 
-            return mockM;
+            return mockMarketManager;
         }
     }
 
@@ -61,11 +61,10 @@ public class MarketInitializer
         {
             // The functionality type is created with the developer id as its only constructor
             // argument.
-            var marketFManager = Activator.CreateInstance(marketFunctionalityType, marketDeveloperId);
-            var m = marketFManager as MarketFunctionalityManager;
-            UnityEngine.Debug.Log(m);
+            var marketFunctionalityManager = Activator.CreateInstance(marketFunctionalityType, marketDeveloperId) as MarketFunctionalityManager;
+            UnityEngine.Debug.Log(marketFunctionalityManager);
 
-            return m;
+            return marketFunctionalityManager;
         }
         catch (Exception e)
         {

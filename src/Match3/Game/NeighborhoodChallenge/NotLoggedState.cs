@@ -16,9 +16,9 @@ namespace Match3.Game.NeighborhoodChallenge
         /// <summary>
         /// Logs the login response and then moves to the lobby state.
         /// </summary>
-        private void onSuccessFull(string obj)
+        private void onSuccessFull(string response)
         {
-            Debug.Log(obj);
+            Debug.Log(response);
             manager.GoToState<InLobbyState>();
         }
 

@@ -42,11 +42,11 @@ namespace Match3.Foundation.Base.Pooling {
         /// New objects start deactivated and owned by this pool.
         /// </summary>
         private void CreateObject() {
-            Poolable popo = factoryMethod();
-            popo.Deactivate();
-            popo.SetOwner(this);
+            Poolable poolable = factoryMethod();
+            poolable.Deactivate();
+            poolable.SetOwner(this);
             
-            pool.Add(popo);
+            pool.Add(poolable);
         }
 
         public void Release(Poolable poolable) {

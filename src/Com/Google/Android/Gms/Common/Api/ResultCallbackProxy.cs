@@ -33,36 +33,36 @@ namespace Com.Google.Android.Gms.Common.Api
         {
         }
 
-        public void onResult(R arg_Result_1)
+        public void onResult(R result)
         {
-            OnResult(arg_Result_1);
+            OnResult(result);
         }
 
-        public abstract void OnResult(R arg_Result_1);
+        public abstract void OnResult(R result);
 
         /// <summary>
         /// Overload for results that arrive as a Java object; it converts the object to R and then
         /// hands it to OnResult.
         /// </summary>
-        public void onResult(AndroidJavaObject arg_Result_1)
+        public void onResult(AndroidJavaObject javaResult)
         {
-            IntPtr l_R = arg_Result_1.GetRawObject();
-            R r;
-            // l_R.GetType() is IntPtr, so this finds wrapper constructors such as Status(IntPtr).
-            ConstructorInfo constructor = typeof(R).GetConstructor(new Type[] {l_R.GetType()});
+            IntPtr resultPtr = javaResult.GetRawObject();
+            R result;
+            // resultPtr.GetType() is IntPtr, so this finds wrapper constructors such as Status(IntPtr).
+            ConstructorInfo constructor = typeof(R).GetConstructor(new Type[] {resultPtr.GetType()});
             if (constructor != null)
             {
-                r = (R) constructor.Invoke(new object[] {l_R});
+                result = (R) constructor.Invoke(new object[] {resultPtr});
             }
             else
             {
                 // Fallback: R must have a public parameterless constructor, and its fields are
                 // then filled from native memory at the pointer.
-                r = (R) typeof(R).GetConstructor(Type.EmptyTypes).Invoke(new object[0]);
-                Marshal.PtrToStructure(l_R, r);
+                result = (R) typeof(R).GetConstructor(Type.EmptyTypes).Invoke(new object[0]);
+                Marshal.PtrToStructure(resultPtr, result);
             }
 
-            OnResult(r);
+            OnResult(result);
         }
     }
 }
