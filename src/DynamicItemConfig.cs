@@ -5,10 +5,6 @@ public class DynamicItemConfig
 {
     public int cellIndex;
 
-    /// <summary>
-    /// Defaults for a newly placed vacuum cleaner: it points up, needs a target amount of 1 and has
-    /// priority 1.
-    /// </summary>
     [Preserve]
     public DynamicItemConfig(int cellIndex)
     {
@@ -23,6 +19,10 @@ public class VacuumCleanerDynamicConfig : DynamicItemConfig
     public Direction direction;
     public int priority;
 
+    /// <summary>
+    /// Defaults for a newly placed vacuum cleaner: it points up, needs a target amount of 1 and has
+    /// priority 1.
+    /// </summary>
     public VacuumCleanerDynamicConfig(int cellIndex) : base(cellIndex)
     {
         direction = Direction.Up;

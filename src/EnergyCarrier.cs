@@ -16,7 +16,6 @@ public class EnergyCarrier : Base {
     public void Setup(Vector2 targetPosition, System.Action onFinish = null) {
         myParticleSystem = GetComponent<ParticleSystem>();
         this.onFinish = onFinish;
-        this.onFinish = onFinish;
         this.targetPosition = targetPosition;
         moveSpeed = 600;
 
