@@ -78,7 +78,7 @@ public class BoardPresenter : Base
         BoatOrSwapSpeed = 320;
 
         // The selection frame is hidden by moving it to x = 3000 rather than disabling it.
-        outOfScreenPosition = selectedCellFrame.AsRectTransform().anchoredPosition;
+        outOfScreenPosition = selectedCellFrame.anchoredPosition;
         outOfScreenPosition.x = 3000;
         SetSelectedCellPresenter(null);
 
@@ -87,7 +87,7 @@ public class BoardPresenter : Base
         // Cumulative chance table; each entry adds the next colour's weight, and the last entry is
         // the total weight.
         itemCreationChances = new float[6];
-        itemCreationChances[0] = +boardConfig.itemCreationConfig.RedMatchItemChance;
+        itemCreationChances[0] = boardConfig.itemCreationConfig.RedMatchItemChance;
         itemCreationChances[1] = itemCreationChances[0] + boardConfig.itemCreationConfig.GreenMatchItemChance;
         itemCreationChances[2] = itemCreationChances[1] + boardConfig.itemCreationConfig.BlueMatchItemChance;
         itemCreationChances[3] = itemCreationChances[2] + boardConfig.itemCreationConfig.PinkMatchItemChance;
@@ -261,9 +261,9 @@ public class BoardPresenter : Base
 
                 if (boardConfig.showIndexes)
                 {
-                    var index = Instantiate(cellIndexTemplate, transform);
-                    index.text = ((row * boardConfig.boardWidth) + column).ToString();
-                    index.transform.AsRectTransform().anchoredPosition = cellPresenters[row, column].transform.AsRectTransform().anchoredPosition;
+                    var indexText = Instantiate(cellIndexTemplate, transform);
+                    indexText.text = ((row * boardConfig.boardWidth) + column).ToString();
+                    indexText.transform.AsRectTransform().anchoredPosition = cellPresenters[row, column].transform.AsRectTransform().anchoredPosition;
                 }
             }
         }
@@ -316,11 +316,11 @@ public class BoardPresenter : Base
                 if (sideColumn >= 0)
                 {
                     var targetRow = row;
-                    // Walks up the side column from the current row. An entrance or fall-locked
-                    // holder means the column will refill itself, so no diagonal slide happens.
+                    // Walks up the side column from the current row. An entrance or a holder that is
+                    // not fall-locked means the column will refill itself, so no diagonal slide happens.
                     while (targetRow >= 0)
                     {
-                        if (cellPresenters[targetRow, sideColumn].IsItemsHolderFallLockOrIsEntrance())
+                        if (cellPresenters[targetRow, sideColumn].IsItemsHolderNotFallLockedOrIsEntrance())
                             break;
                         if (cellPresenters[targetRow, sideColumn].CellPrimaryType == PrimaryItemType.Block
                             || cellPresenters[targetRow, sideColumn].IsEmptyRiver()
@@ -364,22 +364,21 @@ public class BoardPresenter : Base
 
     /// <summary>
     /// Picks up to count distinct random cells holding a movable match item, excluding cells where
-    /// rainbows are forbidden. The first loop's variable names are swapped: "column" runs over
-    /// rows.
+    /// rainbows are forbidden.
     /// </summary>
     public List<CellPresenter> GetRandomTargetCells(int count)
     {
         List<CellPresenter> targetCellPresenters = new List<CellPresenter>();
         List<CellPresenter> spaceCellPresenters = new List<CellPresenter>();
-        for (int column = 0; column < BoardHeight; column++)
+        for (int row = 0; row < BoardHeight; row++)
         {
-            for (int row = 0; row < BoardWidth; row++)
+            for (int column = 0; column < BoardWidth; column++)
             {
-                if (cellPresenters[column,row].CurrentItemsHolderPresenter
-                    && cellPresenters[column,row].HasItemOfType(ItemType.MatchItem)
-                    && !cellPresenters[column,row].CurrentItemsHolderPresenter.FallLock
-                    && !cellPresenters[column,row].HasItemOfType(ItemType.Forbidden_Rainbow))
-                    spaceCellPresenters.Add(cellPresenters[column,row]);
+                if (cellPresenters[row, column].CurrentItemsHolderPresenter
+                    && cellPresenters[row, column].HasItemOfType(ItemType.MatchItem)
+                    && !cellPresenters[row, column].CurrentItemsHolderPresenter.FallLock
+                    && !cellPresenters[row, column].HasItemOfType(ItemType.Forbidden_Rainbow))
+                    spaceCellPresenters.Add(cellPresenters[row, column]);
             }
         }
 
@@ -408,15 +407,15 @@ public class BoardPresenter : Base
     {
         List<CellPresenter> targetCellPresenters = new List<CellPresenter>();
         List<CellPresenter> spaceCellPresenters = new List<CellPresenter>();
-        for (int column = 0; column < BoardHeight; column++)
+        for (int row = 0; row < BoardHeight; row++)
         {
-            for (int row = 0; row < BoardWidth; row++)
+            for (int column = 0; column < BoardWidth; column++)
             {
-                if (cellPresenters[column,row].CurrentItemsHolderPresenter
-                    && cellPresenters[column,row].HasItemOfType(ItemType.MatchItem)
-                    && !cellPresenters[column,row].HasMatchColorType(ItemColorType.Pink)
-                    && !cellPresenters[column,row].CurrentItemsHolderPresenter.FallLock)
-                    spaceCellPresenters.Add(cellPresenters[column,row]);
+                if (cellPresenters[row, column].CurrentItemsHolderPresenter
+                    && cellPresenters[row, column].HasItemOfType(ItemType.MatchItem)
+                    && !cellPresenters[row, column].HasMatchColorType(ItemColorType.Pink)
+                    && !cellPresenters[row, column].CurrentItemsHolderPresenter.FallLock)
+                    spaceCellPresenters.Add(cellPresenters[row, column]);
             }
         }
 
@@ -483,7 +482,7 @@ public class BoardPresenter : Base
                         var targetCell = GetNextCell(cellPresenters[row, column]);
                         if (targetCell)
                         {
-                            cellPresenters[row, column].ItemsHolderMoveTo2(targetCell);
+                            cellPresenters[row, column].ItemsHolderFallTo(targetCell);
                             SetItemsHolder(cellPresenters[row, column], targetCell);
                             allItemsHolderFixed = false;
                         }
@@ -613,31 +612,31 @@ public class BoardPresenter : Base
     /// </summary>
     private void CreateAndMoveFlowers(System.Action onFinish)
     {
-        var cellPresenters = GetRandomTargetCellsForFlowers(flowerSymbols.Count);
-        if (cellPresenters.Count == 0)
+        var targetCellPresenters = GetRandomTargetCellsForFlowers(flowerSymbols.Count);
+        if (targetCellPresenters.Count == 0)
         {
             onFinish();
         }
         var finishCount = 0;
-        for (var i = cellPresenters.Count - 1; i >= 0; i--)
+        for (var i = targetCellPresenters.Count - 1; i >= 0; i--)
         {
             int index = i;
             Instantiate(flowerCarrier, flowerSymbols[i].transform.position, Quaternion.identity, transform)
-                .Setup(flowerSymbols[i], (Vector2)cellPresenters[i].transform.position, 500, 0, 1, () =>
+                .Setup(flowerSymbols[i], targetCellPresenters[i].transform.position, 500, 0, 1, () =>
                        {
-                           if(cellPresenters[index].CurrentItemsHolderPresenter)
+                           if(targetCellPresenters[index].CurrentItemsHolderPresenter)
                            {
-                               Destroy(cellPresenters[index].CurrentItemsHolderPresenter.gameObject);
+                               Destroy(targetCellPresenters[index].CurrentItemsHolderPresenter.gameObject);
                            }
                            var itemDatas = new List<IItemData> { new MatchItemData(ItemColorType.Pink) };
-                           cellPresenters[index].CurrentItemsHolderPresenter = CreateItemsHolderPresenter(itemDatas, cellPresenters[index]);
+                           targetCellPresenters[index].CurrentItemsHolderPresenter = CreateItemsHolderPresenter(itemDatas, targetCellPresenters[index]);
                            
-                           if (++finishCount == cellPresenters.Count)
+                           if (++finishCount == targetCellPresenters.Count)
                            {
                                onFinish();
                            }
                        });
-            Destroy(flowerSymbols[i].gameObject);
+            Destroy(flowerSymbols[i]);
             flowerSymbols.Remove(flowerSymbols[i]);
         }
 
@@ -1134,8 +1133,7 @@ public class BoardPresenter : Base
 
     private float ImpactOnWastes(CellPresenter swapedCell)
     {
-        var targetCellPresenters = getAllCellsOfType(ItemType.WasteItem);
-        return ImpactRainbowTargetCells(targetCellPresenters, ItemColorType.None, swapedCell);
+        return ImpactRainbowTargetCells(getAllCellsOfType(ItemType.WasteItem), ItemColorType.None, swapedCell);
     }
 
     /// <summary>
@@ -1247,22 +1245,22 @@ public class BoardPresenter : Base
     /// </summary>
     private float CheckAndActiveExplosive(CellPresenter cellPresenter, float effectDelay, out float endTime)
     {
-        int explosiveBlackArea = -1;
+        int maxOffset = -1;
         int explosionRange = -1;
         int usedRainbowResourceIndex = -1;
 
         if (cellPresenter)
-            cellPresenter.CheckAndGetExplosiveOffsets(out explosiveBlackArea, out explosionRange, out usedRainbowResourceIndex);
+            cellPresenter.CheckAndGetExplosiveOffsets(out maxOffset, out explosionRange, out usedRainbowResourceIndex);
 
         float duration = 0;
         endTime = 0;
-        if (explosiveBlackArea > -1)
+        if (maxOffset > -1)
         {
             UsedExplosiveCount++;
             // Time for the wave to reach the farthest cell inside both the square and the diamond,
-            // plus the finish time. For example, range 3 and area 2 give sqrt(9-1) ≈ 2.83, then
+            // plus the finish time. For example, range 3 and offset 2 give sqrt(9-1) ≈ 2.83, then
             // ×0.06 + 0.1 ≈ 0.27 s.
-            var radiusEndTime = Mathf.Pow(explosionRange * explosionRange - (explosionRange - explosiveBlackArea) * (explosionRange - explosiveBlackArea), 0.5f) * explodeDurationRatio + explodeFinishDuration;
+            var radiusEndTime = Mathf.Pow(explosionRange * explosionRange - (explosionRange - maxOffset) * (explosionRange - maxOffset), 0.5f) * explodeDurationRatio + explodeFinishDuration;
             var startTime = Time.time + effectDelay;
             endTime = startTime + radiusEndTime + explodeFinishDuration;
 
@@ -1276,17 +1274,17 @@ public class BoardPresenter : Base
                 rainbowMakerPresenter.AddValue(boardConfig.levelConfig.rainbowAddValues[usedRainbowResourceIndex] * 1.4f, cellPresenter.transform.position);
             }
 
-            // Covers a square of half-size explosiveBlackArea clipped by Manhattan distance
+            // Covers a square of half-size maxOffset clipped by Manhattan distance
             // explosionRange. Each cell's delay grows with Euclidean distance, so the blast
             // ripples outward.
-            for (int row = -explosiveBlackArea; row <= explosiveBlackArea; row++)
+            for (int row = -maxOffset; row <= maxOffset; row++)
             {
                 var absRow = cellPresenter.CellIndex.x + row;
 
                 if (absRow < 0 || absRow >= BoardHeight)
                     continue;
 
-                for (int column = -explosiveBlackArea; column <= explosiveBlackArea; column++)
+                for (int column = -maxOffset; column <= maxOffset; column++)
                 {
                     var absColumn = cellPresenter.CellIndex.y + column;
                     var distance = Mathf.Abs(row) + Mathf.Abs(column);
@@ -1656,7 +1654,7 @@ public class BoardPresenter : Base
     private void SetSelectedCellPresenter(CellPresenter cellPresenter)
     {
         selectedCellPresenter = cellPresenter;
-        selectedCellFrame.AsRectTransform().anchoredPosition = cellPresenter
+        selectedCellFrame.anchoredPosition = cellPresenter
             ? cellPresenter.transform.AsRectTransform().anchoredPosition
             : outOfScreenPosition;
     }
@@ -1927,9 +1925,9 @@ public class BoardPresenter : Base
         {
             for (int j = 0; j < BoardWidth + 1; j++)
             {
-                var cellIndex = i * (BoardWidth + 1) + j;
-                var mainBorderConfig = boardConfig.mainBorderConfigs[cellIndex];
-                mainBorderPresenters[i, j] = gameManager.factory.CreateBorderPresenter(0,boardConfig.mainBorderConfigs[cellIndex].spriteIndex, boardConfig.mainBorderConfigs[cellIndex].dirIndex, mainBordersParent,
+                var borderIndex = i * (BoardWidth + 1) + j;
+                var mainBorderConfig = boardConfig.mainBorderConfigs[borderIndex];
+                mainBorderPresenters[i, j] = gameManager.factory.CreateBorderPresenter(0,boardConfig.mainBorderConfigs[borderIndex].spriteIndex, boardConfig.mainBorderConfigs[borderIndex].dirIndex, mainBordersParent,
                     boardConfig.editMode == EditType.MainBorder, (spriteIndex, dirIndex) =>
                                                                 {
                                                                     mainBorderConfig.spriteIndex = spriteIndex;
@@ -1937,8 +1935,8 @@ public class BoardPresenter : Base
                                                                 });
                 mainBorderPresenters[i, j].transform.AsRectTransform().anchoredPosition = new Vector3(j * CellSize - xOffset, -i * CellSize + yOffset);
 
-                var riverBorderConfig = boardConfig.riverBorderConfigs[cellIndex];
-                riverBorderPresenters[i, j] = gameManager.factory.CreateBorderPresenter(1,boardConfig.riverBorderConfigs[cellIndex].spriteIndex, boardConfig.riverBorderConfigs[cellIndex].dirIndex, riverBordersParent,
+                var riverBorderConfig = boardConfig.riverBorderConfigs[borderIndex];
+                riverBorderPresenters[i, j] = gameManager.factory.CreateBorderPresenter(1,boardConfig.riverBorderConfigs[borderIndex].spriteIndex, boardConfig.riverBorderConfigs[borderIndex].dirIndex, riverBordersParent,
                     boardConfig.editMode == EditType.RiverBorder, (spriteIndex, dirIndex) =>
                                                                   {
                                                                       riverBorderConfig.spriteIndex = spriteIndex;
@@ -1982,7 +1980,6 @@ public class BoardPresenter : Base
             }
         }
 
-        var itemsHolder = GameObjectEx.Clone<ItemsHolderPresenter>(itemsHolderPresenterPrefab, itemsHoldersParent, false);
-        return itemsHolder.Setup(this, itemDatas, cellPresenter, onGoalProgress, OnItemRemove);
+        return GameObjectEx.Clone<ItemsHolderPresenter>(itemsHolderPresenterPrefab, itemsHoldersParent, false).Setup(this, itemDatas, cellPresenter, onGoalProgress, OnItemRemove);
     }
 }

@@ -27,7 +27,7 @@ public class BoatPresenter : MonoBehaviour {
         // Only the direction is stored; the distance covered comes from the board-wide speed times
         // 0.2 seconds, and the snap at stop time corrects any shortfall or overshoot.
         moveDir = (targetPos - rectTransform.anchoredPosition).normalized;
-        stopTime = Time.time + 0.2f;
+        stopTime = Time.time + BoardPresenter.Boat_Swap_MoveDuration;
     }
 
     /// <summary>

@@ -71,7 +71,7 @@ public class CellPresenter : Base, IBeginDragHandler, IDragHandler, IEndDragHand
         canItemsHolderEnter = true;
         // Spawn point 64 units above the cell, where new and portal holders start before falling
         // in.
-        upperCellPosition = rectTransform.anchoredPosition + new Vector2(0, 64f);
+        upperCellPosition = rectTransform.anchoredPosition + new Vector2(0, BoardPresenter.CellSize);
         IsMugExit = false;
 
         cellItemPresenters = new List<BaseItemPresenter>();
@@ -150,8 +150,8 @@ public class CellPresenter : Base, IBeginDragHandler, IDragHandler, IEndDragHand
         StartCoroutine(SetBoatAndItemsHolderDelay(boatPresenter, itemsHolderPresenter));
     }
 
-    public void ItemsHolderMoveTo2(CellPresenter targetCellPresenter) {
-        CurrentItemsHolderPresenter.MoveTo2(targetCellPresenter, true);
+    public void ItemsHolderFallTo(CellPresenter targetCellPresenter) {
+        CurrentItemsHolderPresenter.FallTo(targetCellPresenter, true);
     }
 
     /// <summary>
@@ -183,14 +183,14 @@ public class CellPresenter : Base, IBeginDragHandler, IDragHandler, IEndDragHand
     public void SetAndMoveNewItemsHolder(ItemsHolderPresenter itemsHolderPresenter) {
         CurrentItemsHolderPresenter = itemsHolderPresenter;
         CurrentItemsHolderPresenter.transform.AsRectTransform().anchoredPosition = upperCellPosition;
-        CurrentItemsHolderPresenter.MoveTo2(this, false);
+        CurrentItemsHolderPresenter.FallTo(this, false);
     }
 
     public void MovePortalItemsHolder() {
         if (CurrentItemsHolderPresenter) {
             CurrentItemsHolderPresenter.transform
                 .AsRectTransform().anchoredPosition = upperCellPosition;
-            CurrentItemsHolderPresenter.MoveTo2(this, false);
+            CurrentItemsHolderPresenter.FallTo(this, false);
         }
     }
 
@@ -337,7 +337,7 @@ public class CellPresenter : Base, IBeginDragHandler, IDragHandler, IEndDragHand
     /// <summary>
     /// Used to call the falls
     /// </summary>
-    public bool IsItemsHolderFallLockOrIsEntrance() {
+    public bool IsItemsHolderNotFallLockedOrIsEntrance() {
         // Counts a free holder that is not fall-locked, or an entrance or portal exit whose holder
         // is absent or not fall-locked.
         return CurrentItemsHolderPresenter && !CurrentItemsHolderPresenter.FallLock
@@ -423,11 +423,11 @@ public class CellPresenter : Base, IBeginDragHandler, IDragHandler, IEndDragHand
     }
 
     public void OnBeginDrag(PointerEventData eventData) {
-        Vector2 screenPosition;
+        Vector2 localPosition;
         RectTransformUtility.ScreenPointToLocalPointInRectangle(gameManager.canvas.transform as RectTransform,
-            eventData.position, gameManager.canvas.worldCamera, out screenPosition);
+            eventData.position, gameManager.canvas.worldCamera, out localPosition);
 
-        startDragPosition = gameManager.canvas.transform.TransformPoint(screenPosition);
+        startDragPosition = gameManager.canvas.transform.TransformPoint(localPosition);
         isDraging = true;
     }
 
@@ -436,10 +436,10 @@ public class CellPresenter : Base, IBeginDragHandler, IDragHandler, IEndDragHand
             return;
         }
 
-        Vector2 screenPosition;
+        Vector2 localPosition;
         RectTransformUtility.ScreenPointToLocalPointInRectangle(gameManager.canvas.transform as RectTransform,
-            eventData.position, gameManager.canvas.worldCamera, out screenPosition);
-        Vector3 endDragPosition = gameManager.canvas.transform.TransformPoint(screenPosition);
+            eventData.position, gameManager.canvas.worldCamera, out localPosition);
+        Vector3 endDragPosition = gameManager.canvas.transform.TransformPoint(localPosition);
 
         // The first axis to pass 12 units fires once: 0 when moving left, 1 right, 2 down, 3 up.
         // Horizontal is tested first, so a diagonal swipe counts as horizontal.

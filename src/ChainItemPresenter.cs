@@ -25,9 +25,7 @@ public class ChainItemPresenter : BaseItemPresenter
 
     public override BaseItemPresenter Setup(IItemData itemData, Func<GoalType, int> onGoalProgress)
     {
-        ChainItemData chainItemData = MonoEx.As<ChainItemData>(itemData);
-
-        level = chainItemData.Level;
+        level = MonoEx.As<ChainItemData>(itemData).Level;
 
         graphic = GetComponent<SkeletonGraphic>();
 

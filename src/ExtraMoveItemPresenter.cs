@@ -29,9 +29,7 @@ public class ExtraMoveItemPresenter : BaseItemPresenter
 
     public override BaseItemPresenter Setup(IItemData itemData, Func<GoalType, int> onGoalProgress)
     {
-        ExtraMoveItemData extraMoveItemData = MonoEx.As<ExtraMoveItemData>(itemData);
-        
-        moveCount = extraMoveItemData.MoveCount;
+        moveCount = MonoEx.As<ExtraMoveItemData>(itemData).MoveCount;
         moveCountText.SetText(moveCount.ToString());
 
         return this;

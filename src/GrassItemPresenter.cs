@@ -19,8 +19,7 @@ public class GrassItemPresenter : BaseItemPresenter
     public override BaseItemPresenter Setup(IItemData itemData, Func<GoalType, int> onGoalProgress)
     {
         graphic = GetComponent<SkeletonGraphic>();
-        GrassItemData grassItemData = MonoEx.As<GrassItemData>(itemData);
-        level = grassItemData.Level;
+        level = MonoEx.As<GrassItemData>(itemData).Level;
 
         graphic.AnimationState.SetAnimation(0, level.ToString(), false);
         return this;

@@ -93,10 +93,10 @@ public class GuidePresenter : MonoBehaviour
                         //rainbow
                         else if (currentCellPresenter.HasItemOfType(ItemType.RainbowItem))
                         {
-                            GuideItem rainbowItem = GetRainbowGuide(i, j);
-                            if (rainbowItem != null)
+                            GuideItem rainbowGuide = GetRainbowGuide(i, j);
+                            if (rainbowGuide != null)
                             {
-                                return rainbowItem;
+                                return rainbowGuide;
                             }
                         }
                     }
@@ -110,19 +110,19 @@ public class GuidePresenter : MonoBehaviour
                         // be swapped in at either end.
                         if (j < BoardWidth - 1 && cellPresenters[i, j + 1].HasMatchColorType(itemColorType) && !cellPresenters[i, j + 1].HasItemOfType(ItemType.WoodItem))
                         {
-                            GuideItem guidea = CheckHorizontalGuide(i, j, itemColorType);
-                            if (guidea != null)
+                            GuideItem horizontalGuide = CheckHorizontalGuide(i, j, itemColorType);
+                            if (horizontalGuide != null)
                             {
-                                return guidea;
+                                return horizontalGuide;
                             }
                         }
                         // Two in a column: the same test vertically.
                         if (i < BoardHeight - 1 && cellPresenters[i + 1, j].HasMatchColorType(itemColorType) && !cellPresenters[i + 1, j].HasItemOfType(ItemType.WoodItem))
                         {
-                            GuideItem guideb = CheckVerticalGuide(i, j, itemColorType);
-                            if (guideb != null)
+                            GuideItem verticalGuide = CheckVerticalGuide(i, j, itemColorType);
+                            if (verticalGuide != null)
                             {
-                                return guideb;
+                                return verticalGuide;
                             }
                         }
                         // Gap pattern X _ X: look for a piece that can be swapped into the middle
@@ -131,10 +131,10 @@ public class GuidePresenter : MonoBehaviour
                         {
                             if (cellPresenters[i, j + 2].HasMatchColorType(itemColorType) && !cellPresenters[i, j + 2].HasItemOfType(ItemType.WoodItem))
                             {
-                                GuideItem guidec = CheckHorizontalGuide2(i, j, itemColorType);
-                                if (guidec != null)
+                                GuideItem horizontalGapGuide = CheckHorizontalGapGuide(i, j, itemColorType);
+                                if (horizontalGapGuide != null)
                                 {
-                                    return guidec;
+                                    return horizontalGapGuide;
                                 }
                             }
                         }
@@ -142,10 +142,10 @@ public class GuidePresenter : MonoBehaviour
                         {
                             if (cellPresenters[i + 2, j].HasMatchColorType(itemColorType) && !cellPresenters[i + 2, j].HasItemOfType(ItemType.WoodItem))
                             {
-                                GuideItem guided = CheckVerticalGuides2(i, j, itemColorType);
-                                if (guided != null)
+                                GuideItem verticalGapGuide = CheckVerticalGapGuide(i, j, itemColorType);
+                                if (verticalGapGuide != null)
                                 {
-                                    return guided;
+                                    return verticalGapGuide;
                                 }
                             }
                         }
@@ -326,7 +326,7 @@ public class GuidePresenter : MonoBehaviour
     /// <summary>
     /// Precondition: j + 2 is inside the board, which the caller checks.
     /// </summary>
-    GuideItem CheckHorizontalGuide2(int i, int j, ItemColorType color)
+    GuideItem CheckHorizontalGapGuide(int i, int j, ItemColorType color)
     {
         if (cellPresenters[i, j + 1].CurrentItemsHolderPresenter && cellPresenters[i, j + 1].CurrentItemsHolderPresenter.UserMovable)
         {
@@ -351,7 +351,7 @@ public class GuidePresenter : MonoBehaviour
     /// <summary>
     /// Precondition: i + 2 is inside the board, which the caller checks.
     /// </summary>
-    GuideItem CheckVerticalGuides2(int i, int j, ItemColorType color)
+    GuideItem CheckVerticalGapGuide(int i, int j, ItemColorType color)
     {
         if (cellPresenters[i + 1, j].CurrentItemsHolderPresenter && cellPresenters[i + 1, j].CurrentItemsHolderPresenter.UserMovable)
         {

@@ -103,7 +103,7 @@ public class ItemsHolderPresenter : Base
         targetPos = cellPresenter.transform.AsRectTransform().anchoredPosition;
         // A swap always ends after 0.2s, and Update then snaps to the target, so the speed and
         // distance need not match exactly.
-        swapMoveStopTime = Time.time + .2f;
+        swapMoveStopTime = Time.time + BoardPresenter.Boat_Swap_MoveDuration;
 
         moveDir = (targetPos - rectTransform.anchoredPosition).normalized;
     }
@@ -111,7 +111,7 @@ public class ItemsHolderPresenter : Base
     public void MoveTo(CellPresenter cellPresenter, Vector2 targetPositionBeforeTeleport, Vector2 startPositionAfterTeleport)
     {
         TargetCell = cellPresenter;
-        swapMoveStopTime = Time.time + .2f;
+        swapMoveStopTime = Time.time + BoardPresenter.Boat_Swap_MoveDuration;
         StartCoroutine(TeleportMove(cellPresenter.transform.AsRectTransform().anchoredPosition, targetPositionBeforeTeleport, startPositionAfterTeleport));
     }
 
@@ -135,7 +135,7 @@ public class ItemsHolderPresenter : Base
     /// Starts or continues a gravity fall toward targetCell. Vertical speed carries over from any
     /// earlier step.
     /// </summary>
-    public void MoveTo2(CellPresenter targetCell, bool setCurrenctInsideCell = false)
+    public void FallTo(CellPresenter targetCell, bool setCurrenctInsideCell = false)
     {
         if (TargetCell && setCurrenctInsideCell)
         {
@@ -237,20 +237,20 @@ public class ItemsHolderPresenter : Base
         // or above i shift, and the loop moves down.
         for (var i = ItemsLength - 1; i >= 0; i--)
         {
-            GetItemPresenter(i).OnImpact(boardPresenter, impactType, out var holderResult, effectDelay);
+            GetItemPresenter(i).OnImpact(boardPresenter, impactType, out var itemResult, effectDelay);
 
-            if (holderResult.explode)
+            if (itemResult.explode)
             {
                 result.explode = true;
             }
 
-            if (holderResult.remove)
+            if (itemResult.remove)
             {
                 RemoveItem(GetItemPresenter(i), effectDelay);
             }
 
             // A stopping item shields every item below it from this impact.
-            if (holderResult.stop)
+            if (itemResult.stop)
             {
                 result.stop = true;
                 break;
@@ -330,11 +330,11 @@ public class ItemsHolderPresenter : Base
 
                     if (nextCell)
                     {
-                        // The board updates ownership before MoveTo2 resets the start point at the
+                        // The board updates ownership before FallTo resets the start point at the
                         // current position.
                         boardPresenter.SetItemsHolder(TargetCell, nextCell);
 
-                        var cellPos = (Vector3)nextCell.transform.AsRectTransform().anchoredPosition;
+                        var cellPos = nextCell.transform.AsRectTransform().anchoredPosition;
 
                         // If we are falling in different positions, no problem, we are placing again for better angle setting
                         if (Mathf.Abs(nextPosition.x - cellPos.x) > 0)
@@ -346,7 +346,7 @@ public class ItemsHolderPresenter : Base
 
                         // The cell just passed is marked as currentInsideCell and closed until
                         // this holder enters the next one.
-                        MoveTo2(nextCell, true);
+                        FallTo(nextCell, true);
                     }
                     else
                     {

@@ -54,7 +54,7 @@ public class RainbowMakerPresenter : Base
     {
         // The whole part of the fill is the number of finished rainbows and the fraction carries
         // over, so 2.3 returns 2 and leaves 0.3.
-        var count = (int)fillValue / 1;
+        var count = (int)fillValue;
         fillValue %= 1;
         UpdateGui();
         return count;
